@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DailyRewardClaimedRewardPopup : MonoBehaviour
+{
+    /// <summary>
+    /// Parent transform under which claimed reward entries are placed.
+    /// </summary>
+    public Transform content;
+
+}
