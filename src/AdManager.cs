@@ -37,7 +37,7 @@ public class AdManager : MonoBehaviour
     {
         // Only one network is wired, chosen by publisher; for any other publisher no ad events are
         // hooked.
-        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Abr)
+        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Aldetix)
         {
             tapsellManager = new TapsellManager();
             tapsellManager.RequestErrorEvent = HandleAdError;
@@ -45,7 +45,7 @@ public class AdManager : MonoBehaviour
             // Requests an ad at startup so one can be ready by the first ShowAd call.
             tapsellManager.RequestAd(TapsellManager.AdType.Default, true);
         }
-        else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Mobinone)
+        else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             appodealManager.OnRewardedAdFailedToLoad += HandleAdError;
             appodealManager.OnRewardedAdFailedToShow += HandleAdError;
@@ -66,11 +66,11 @@ public class AdManager : MonoBehaviour
         }
         else
         {
-            if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Abr)
+            if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Aldetix)
             {
                 if (!tapsellManager.ShowAd()) UIHelper.Notify(ScriptLocalization.Ad_not_ready_yet, UIHelper.PopupMode.WithSlideUp);
             }
-            else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Mobinone)
+            else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
             {
                 if (!appodealManager.ShowAd(AppodealManager.AdTypeEnum.RewardedVideo))
                     UIHelper.Notify(ScriptLocalization.Ad_not_ready_yet, UIHelper.PopupMode.WithSlideUp);
@@ -80,11 +80,11 @@ public class AdManager : MonoBehaviour
     
     public void ShowInterstitialAd()
     {
-        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Abr)
+        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Aldetix)
         {
            
         }
-        else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Mobinone)
+        else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             print("SHOW M1 Interstitial ad.");
         }

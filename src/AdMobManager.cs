@@ -85,7 +85,7 @@ public class AdMobManager : MonoBehaviour
     {
         // Everything here, including SDK initialisation, runs only for the Mobinone publisher; for
         // any other publisher no ads are requested.
-        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Mobinone)
+        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             // True means ads are preloaded silently; false makes the load handler show the ad as
             // soon as it arrives.

@@ -26,7 +26,7 @@ public class AppodealManager : MonoBehaviour, IRewardedVideoAdListener
     {
         // Initialises only for the Mobinone publisher, with interstitial and rewarded formats, and
         // registers this object for rewarded callbacks.
-        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Mobinone)
+        if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             Appodeal.initialize("YOUR_APPODEAL_APP_KEY", Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, false);
             Appodeal.setRewardedVideoCallbacks(this);

@@ -71,7 +71,7 @@ public class LevelManager : MonoBehaviour
     void Start()
     {
         // These analytics SDK calls are skipped for the Mobinone publisher.
-        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Mobinone)
+        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             ir.metrix.unity.Metrix.SetUserIdListener(MetrixUserIdListener);
             ir.metrix.unity.Metrix.NewEvent("pmxez");

@@ -207,7 +207,7 @@ public class LoaderManager : MonoBehaviour
     /// </summary>
     public void OnUpdateButtonClicked()
     {
-        if (PlayerPrefsManager.MARKET_NAME == PlayerPrefsManager.MarketName.Cafebazaar && PlayerPrefsManager.STORE == PlayerPrefsManager.StoreEnum.Bazaar)
+        if (PlayerPrefsManager.MARKET_NAME == PlayerPrefsManager.MarketName.Bazaar && PlayerPrefsManager.STORE == PlayerPrefsManager.StoreEnum.CafeBazaar)
         {
             cafeintent.OpenAPP(Application.identifier);
         }

@@ -10,7 +10,7 @@ public class MetrixManager : MonoBehaviour
 {
     public static void NewResourceEvent(GAResourceFlowType flowType, string currency, int value, string gaItemTye, string gaItemId)
     {
-        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Mobinone)
+        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             // All values are sent as strings, and the level number and Metrix user id are added to
             // every event; GameManager and LevelManager must already exist.
@@ -28,9 +28,9 @@ public class MetrixManager : MonoBehaviour
         }
     }
 
-    public static void NewProgressionEvent(GAProgressionStatus progressionSatus, string progression01, int score)
+    public static void NewProgressionEvent(GAProgressionStatus progressionSatus, string progression01, int score = 0)
     {
-        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Mobinone)
+        if (PlayerPrefsManager.PUBLISHER != PlayerPrefsManager.PublisherEnum.Telrodex)
         {
             Dictionary<string, string> eventProperties = new Dictionary<string, string>();
             eventProperties.Add("ProgressionSatus", progressionSatus.ToString());

@@ -29,8 +29,8 @@ public class RateUs : MonoBehaviour
     {
         // Market checks run in order, so the first matching store wins; a build matching none of
         // them only records the analytics event.
-        if (PlayerPrefsManager.MARKET_NAME == PlayerPrefsManager.MarketName.Cafe &&
-            PlayerPrefsManager.STORE == PlayerPrefsManager.StoreEnum.Market)
+        if (PlayerPrefsManager.MARKET_NAME == PlayerPrefsManager.MarketName.Bazaar &&
+            PlayerPrefsManager.STORE == PlayerPrefsManager.StoreEnum.CafeBazaar)
         {
             cafeIntent.Like(Application.identifier);
         }

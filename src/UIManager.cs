@@ -705,7 +705,7 @@ public class UIManager : MonoBehaviour
 			item_type: "Booster", 
 			item_id: CurrentBooster.ToString()); 
 
-            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
+            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, gaItemTye: "Booster", gaItemId: CurrentBooster.ToString());
             AppsFlyerManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
         }
         // The cast truncates, so a multiplier of 1.5 adds exactly 1350 s.
@@ -740,7 +740,7 @@ public class UIManager : MonoBehaviour
 			item_type: "Booster", 
 			item_id: CurrentBooster.ToString()); 
 
-            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
+            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, gaItemTye: "Booster", gaItemId: CurrentBooster.ToString());
             AppsFlyerManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
         }
         attack2xTimeRemaining += (int)(15 * 60 * multiplier);
@@ -774,7 +774,7 @@ public class UIManager : MonoBehaviour
 			item_type: "Booster", 
 			item_id: CurrentBooster.ToString()); 
 
-            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
+            MetrixManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, gaItemTye: "Booster", gaItemId: CurrentBooster.ToString());
             AppsFlyerManager.NewResourceEvent(GAResourceFlowType.Sink, "Gem", PlayerPrefsManager.Instance.BoosterGemPrice, item_type: "Booster", item_id: CurrentBooster.ToString());
         }
         energy2xTimeRemaining += (int)(15 * 60 * multiplier);

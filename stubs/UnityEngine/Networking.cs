@@ -1,0 +1,126 @@
+// Stand-in for Unity's web requests (UnityWebRequest, WWW): real HTTP with HttpClient. The environment variable GAME_HOSTS
+// ("host=127.0.0.1:port,...") sends a named host to this machine (over plain http); any other host is tried as it is.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using UnityEngine.Networking;
+
+namespace UnityEngine.Networking
+{
+    static class Http
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        internal static string Route(string url)
+        {
+            var uri = new Uri(url);
+            string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS") ?? "";
+            foreach (string entry in hosts.Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = entry.Split('=', 2);
+                if (kv.Length == 2 && kv[0].Trim().Equals(uri.Host, StringComparison.OrdinalIgnoreCase))
+                    return "http://" + kv[1].Trim() + uri.PathAndQuery;
+            }
+            return url;
+        }
+
+        internal static async Task<(long code, byte[] body, string error)> Fetch(string method, string url)
+        {
+            try
+            {
+                using (var request = new HttpRequestMessage(new HttpMethod(method), Route(url)))
+                using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
+                {
+                    byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    return ((long)response.StatusCode, body, response.IsSuccessStatusCode ? null : "HTTP/1.1 " + (int)response.StatusCode);
+                }
+            }
+            catch (Exception e)
+            {
+                return (0, new byte[0], e.GetBaseException().Message);
+            }
+        }
+    }
+
+    public class DownloadHandler
+    {
+        internal byte[] bytes = new byte[0];
+        public byte[] data { get { return bytes; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public string url;
+        public string method;
+        public DownloadHandler downloadHandler = new DownloadHandler();
+        public long responseCode { get; private set; }
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+        public bool isNetworkError { get { return isDone && responseCode == 0; } }
+        public bool isHttpError { get { return isDone && responseCode >= 400; } }
+        public Result result { get { return !isDone ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success; } }
+
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+        public UnityWebRequest(string url) : this(url, "GET") { }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET"); }
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            Task.Run(async () =>
+            {
+                var r = await Http.Fetch(method, url);
+                responseCode = r.code;
+                downloadHandler.bytes = r.body;
+                error = r.error;
+                isDone = true;
+                op.Complete();
+            });
+            return op;
+        }
+
+        public void Dispose() { }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>The old web request: starts at once, yields until done.</summary>
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        volatile bool done;
+        byte[] body = new byte[0];
+
+        public string url { get; }
+        public string error { get; private set; }
+        public bool isDone { get { return done; } }
+        public int bytesDownloaded { get { return done ? body.Length : 0; } }
+        public byte[] bytes { get { return body; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(body); } }
+        public override bool keepWaiting { get { return !done; } }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            Task.Run(async () =>
+            {
+                var r = await Http.Fetch("GET", url);
+                body = r.body;
+                error = r.error;
+                done = true;
+            });
+        }
+
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,337 @@
+// Stand-in for Unity's runtime services: Debug (to the console), Application, Screen, SystemInfo, Input (keys the start
+// program presses for one frame), Resources (a path registry the start program fills; art nobody registered comes back as a
+// blank placeholder), PlayerPrefs (a file in Application.persistentDataPath), and the components that only hold state
+// (Camera, Animator, ParticleSystem, AudioSource, SpriteRenderer) since nothing is drawn or heard.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        /// <summary>Where log lines go; the start program prints them, tests may collect them.</summary>
+        public static Action<string> Sink = Console.WriteLine;
+        public static void Log(object message) { Sink(message?.ToString()); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Sink("Warning: " + message); }
+        public static void LogError(object message) { Sink("Error: " + message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception e) { Sink("Exception: " + e); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
+    }
+
+    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
+
+    public static class Application
+    {
+        public static string identifier = "com.example.mergetowerdefense";
+        public static string version = "1.0";
+        public static RuntimePlatform platform = RuntimePlatform.Android;
+        public static bool isEditor = false;
+        public static bool isPlaying = true;
+        public static int targetFrameRate = -1;
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>Raised by Quit; the start program ends its loop.</summary>
+        public static event Action Quitting;
+        public static event Action<string, string, LogType> logMessageReceived;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MergeTowerDefense");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
+        public static void Quit() { Debug.Log("[Application] Quit"); Quitting?.Invoke(); }
+        internal static void RaiseLog(string message, string stack, LogType type) { logMessageReceived?.Invoke(message, stack, type); }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum SystemLanguage { English, Persian, Unknown }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int width = 1080;
+        public static int height = 1920;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                // One id per data folder, as one device keeps one id.
+                string file = Path.Combine(Application.persistentDataPath, "device-id");
+                if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return File.ReadAllText(file);
+            }
+        }
+        public static string deviceModel = "StandIn";
+        public static string operatingSystem = "Android OS 13";
+    }
+
+    public enum KeyCode { None, Escape, Space, Return, Backspace, Mouse0 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        static int pressedFrame = -1;
+        public static bool multiTouchEnabled = true;
+        public static int touchCount { get { return 0; } }
+        public static Vector3 mousePosition;
+
+        /// <summary>Presses a key for the next frame (the start program's `key` command).</summary>
+        public static void PressKey(KeyCode key)
+        {
+            pressed.Add(key);
+            pressedFrame = Time.frameCount + 1;
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return Time.frameCount == pressedFrame && pressed.Contains(key); }
+        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        internal static void Reset() { pressed.Clear(); pressedFrame = -1; }
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        internal static bool buildingAsset;
+
+        /// <summary>Builds a prefab (its objects get no messages) and registers it under the path.</summary>
+        public static GameObject Register(string path, Func<GameObject> build)
+        {
+            bool was = buildingAsset;
+            buildingAsset = true;
+            try
+            {
+                GameObject go = build();
+                assets[path] = go;
+                return go;
+            }
+            finally
+            {
+                buildingAsset = was;
+            }
+        }
+
+        public static void Register(string path, Object asset) { assets[path] = asset; }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object Load(string path, Type type)
+        {
+            if (assets.TryGetValue(path, out Object asset))
+            {
+                if (type.IsInstanceOfType(asset)) return asset;
+                if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+                return null;
+            }
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (type == typeof(Sprite)) return new Sprite { name = name };
+            if (type == typeof(AudioClip)) return new AudioClip { name = name };
+            if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
+            Debug.LogWarning("Resources.Load: nothing at " + path);
+            return null;
+        }
+
+        public static Object[] LoadAll(string path)
+        {
+            string prefix = path.TrimEnd('/') + "/";
+            return assets.Where(a => a.Key.StartsWith(prefix)).OrderBy(a => a.Key, StringComparer.Ordinal).Select(a => a.Value).ToArray();
+        }
+        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path).OfType<T>().ToArray(); }
+
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, JsonElement> values;
+        static string loadedFrom;
+
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+
+        static Dictionary<string, JsonElement> Values
+        {
+            get
+            {
+                if (values == null || loadedFrom != FilePath) Reload();
+                return values;
+            }
+        }
+
+        /// <summary>Reads the prefs file of the current data folder again.</summary>
+        public static void Reload()
+        {
+            loadedFrom = FilePath;
+            values = File.Exists(loadedFrom)
+                ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(loadedFrom))
+                : new Dictionary<string, JsonElement>();
+        }
+
+        static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
+        }
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
+        }
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+        }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static void DeleteAll() { Values.Clear(); }
+        public static void Save()
+        {
+            if (values == null) return;
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+    }
+
+    public class AudioClip : Object
+    {
+        public float length;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool mute;
+        public bool loop;
+        public float volume = 1f;
+        public bool playOnAwake = true;
+        public bool isPlaying { get; private set; }
+        /// <summary>The clips played one-shot, newest last (nothing is heard).</summary>
+        public readonly List<AudioClip> played = new List<AudioClip>();
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+        public void PlayOneShot(AudioClip c) { if (!mute) played.Add(c); }
+        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public bool orthographic = true;
+        public Color backgroundColor = Color.black;
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        public static Camera main
+        {
+            get { return GameObject.All.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+    }
+
+    public class Animator : Behaviour
+    {
+        /// <summary>The triggers and flags set, for anyone who wants to know (nothing is animated).</summary>
+        public readonly List<string> triggers = new List<string>();
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public float speed = 1f;
+        public void SetTrigger(string name) { triggers.Add(name); }
+        public void ResetTrigger(string name) { triggers.Remove(name); }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void Play(string state) { triggers.Add(state); }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public MainModule main { get { return new MainModule(this); } }
+        public float startLifetime = 1f;
+        public Color startColor = Color.white;
+        public float gravityModifier;
+        public void Play() { isPlaying = true; }
+        public void Play(bool withChildren) { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Stop(bool withChildren) { isPlaying = false; }
+        public void Clear() { }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem system;
+            internal MainModule(ParticleSystem system) { this.system = system; }
+            public Color startColor { get { return system.startColor; } set { system.startColor = value; } }
+            public float startLifetime { get { return system.startLifetime; } set { system.startLifetime = value; } }
+            public MinMaxCurve gravityModifier { get { return system.gravityModifier; } set { system.gravityModifier = value.constant; } }
+        }
+    }
+
+    public struct MinMaxCurve
+    {
+        public float constant;
+        public MinMaxCurve(float constant) { this.constant = constant; }
+        public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+        public Material material = new Material();
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX;
+    }
+}
