@@ -1,5 +1,6 @@
 // The start: does the engine's part for the game's scripts (player loop in real time, scenes, prefabs) and reads typed
-// commands that stand in for the player's touches. `--fast` runs frames without waiting for the clock.
+// commands that stand in for the player's touches. `--fast` runs frames without waiting for the clock, except while
+// a web request is on its way.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -42,7 +43,11 @@ public static class Program
             }
             EngineLoop.Frame(FrameTime);
             commands.Advance(FrameTime);
-            if (!fast)
+            if (fast)
+            {
+                if (UnityEngine.Networking.Http.Pending > 0) Thread.Sleep((int)(FrameTime * 1000));
+            }
+            else
             {
                 frameDue += FrameTime;
                 int sleep = (int)((frameDue - clock.Elapsed.TotalSeconds) * 1000);

@@ -258,9 +258,9 @@ public class EnemySpawner : MonoBehaviour
 
     private double ComputeHealth(int level = 0)
     {
-        // The value is the entry at the current level number, so that number must be less than the
-        // array length. Index 0 is the leading 0 entry, so level n reads element n.
-        return EnemiesHeathList[GameManager.Instance.CurrentLevelNumber];
+        // The value is the entry at the given level, or at the current level number when none is
+        // given. Index 0 is the leading 0 entry, so level n reads element n.
+        return EnemiesHeathList[level > 0 ? level : GameManager.Instance.CurrentLevelNumber];
     }
 
 

@@ -927,7 +927,7 @@ public class GameManager : MonoBehaviour
         TowerSpawnerCost = towerSpawnerCostList[CurrentArea][CurrentRoundNumberInArea];
         enemyKillingReward = enemyKillingRewardList[CurrentArea][CurrentRoundNumberInArea];
         if (CurrentLevelNumberInArea == 1 && PlayerPrefsManager.Instance.LastPassedLevel < currentLevelNumber && energyAmount > TowerSpawnerCost * 20) {
-            energyAmount = TowerSpawnerCost * 10;
+            EnergyAmount = TowerSpawnerCost * 10;
         }
 
 
@@ -1056,6 +1056,7 @@ public class GameManager : MonoBehaviour
         if (NextLevelType != LevelType.Boss || !BossLevelFailed) {
             CurrentLevelNumber = CurrentLevelNumber + 1;
         }
+        CheckIfNewAreaShouldOpen();
         LevelStart();
     }
 

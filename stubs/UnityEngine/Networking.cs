@@ -8,9 +8,13 @@ using UnityEngine.Networking;
 
 namespace UnityEngine.Networking
 {
-    static class Http
+    public static class Http
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static int pending;
+
+        /// <summary>Requests on their way (the start program's fast mode waits for them in real time).</summary>
+        public static int Pending { get { return pending; } }
 
         internal static string Route(string url)
         {
@@ -27,6 +31,7 @@ namespace UnityEngine.Networking
 
         internal static async Task<(long code, byte[] body, string error)> Fetch(string method, string url)
         {
+            System.Threading.Interlocked.Increment(ref pending);
             try
             {
                 using (var request = new HttpRequestMessage(new HttpMethod(method), Route(url)))
@@ -39,6 +44,10 @@ namespace UnityEngine.Networking
             catch (Exception e)
             {
                 return (0, new byte[0], e.GetBaseException().Message);
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref pending);
             }
         }
     }
@@ -77,9 +86,10 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
-            Task.Run(async () =>
+            // Fetch counts the request as pending before it returns.
+            Http.Fetch(method, url).ContinueWith(t =>
             {
-                var r = await Http.Fetch(method, url);
+                var r = t.Result;
                 responseCode = r.code;
                 downloadHandler.bytes = r.body;
                 error = r.error;
@@ -112,9 +122,9 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            Task.Run(async () =>
+            Http.Fetch("GET", url).ContinueWith(t =>
             {
-                var r = await Http.Fetch("GET", url);
+                var r = t.Result;
                 body = r.body;
                 error = r.error;
                 done = true;

@@ -32,13 +32,12 @@ public abstract class Play : IDisposable
     /// <summary>Runs frames until the condition holds; fails after the given game seconds.</summary>
     protected void RunUntil(Func<bool> condition, float seconds = 60f)
     {
-        int frame = 0;
         for (float t = 0; t < seconds; t += Program.FrameTime)
         {
             if (condition()) return;
+            // Web requests finish in real time: game time waits for them.
+            while (UnityEngine.Networking.Http.Pending > 0) System.Threading.Thread.Sleep(1);
             EngineLoop.Frame(Program.FrameTime);
-            // Web requests finish in real time: give them a moment now and then.
-            if (++frame % 25 == 0) System.Threading.Thread.Sleep(2);
         }
         Assert.True(condition(), "timed out after " + seconds + " s; last log: " + string.Join("\n", Log.GetRange(Math.Max(0, Log.Count - 15), Math.Min(15, Log.Count))));
     }
@@ -53,6 +52,45 @@ public abstract class Play : IDisposable
         Run(0.1f);
         Commands.Call("MapManager.LoadCurrentArea");
         RunUntil(() => GameManager.Instance != null, 30);
+        // The level starts a second after the scene (its fire slots open then).
+        Run(1.5f);
+    }
+
+    /// <summary>Starts at a saved level (as a player who reached it), in area 1 unless told.</summary>
+    protected void StartAreaAt(int level, int area = 1)
+    {
+        PlayerPrefs.SetInt("CL", level);
+        PlayerPrefs.SetInt("Area", area);
+        PlayerPrefs.SetInt("LPlevel", level - 1);
+        PlayerPrefs.SetInt("VCode", PlayerPrefsManager.VERSON_CODE);
+        PlayerPrefs.Save();
+        StartArea();
+    }
+
+    /// <summary>Waits for the level's wave to be on the road.</summary>
+    protected Enemy FirstEnemy()
+    {
+        RunUntil(() => EnemySpawner.Instance.spawnedEnemies.Count > 0);
+        return EnemySpawner.Instance.spawnedEnemies[0].GetComponent<Enemy>();
+    }
+
+    /// <summary>A tower of the given kind put on a fire slot, as the drop handler puts it.</summary>
+    protected UITower TowerInFireSlot(string race, int type, int slot, int mergeLevel = 1)
+    {
+        var prefab = (GameObject)Resources.Load("Prefabs/Towers/" + race + "/Tower" + type);
+        UITower tower = UnityEngine.Object.Instantiate(prefab, GameCanvasUIManager.Instance.fireArea.GetChild(slot), false).GetComponent<UITower>();
+        tower.MergeLevel = mergeLevel;
+        tower.SetRange();
+        tower.InitializedInFirePosition();
+        return tower;
+    }
+
+    protected static UITower TowerIn(string slot)
+    {
+        string[] parts = slot.Split('/');
+        Transform area = parts[0] == "merge" ? GameCanvasUIManager.Instance.mergeArea : GameCanvasUIManager.Instance.fireArea;
+        Transform s = area.GetChild(int.Parse(parts[1]));
+        return s.childCount > 0 ? s.GetChild(0).GetComponent<UITower>() : null;
     }
 
     protected void Quit()
