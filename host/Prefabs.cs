@@ -10,6 +10,7 @@ public static class Prefabs
 
     public static void Register()
     {
+        Popups.Register();
         foreach (string race in Races)
             for (int n = 1; n <= 4; n++)
             {
