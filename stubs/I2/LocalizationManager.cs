@@ -27,6 +27,7 @@ namespace I2.Loc
             {
                 Load();
                 currentLanguage = value;
+                UnityEngine.Debug.Log("[I2] Language " + value);
             }
         }
 
