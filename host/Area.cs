@@ -45,6 +45,7 @@ public static partial class Game
         master.fightBossButton = Make<Button>("FightBossButton", master.mainView.transform);
         master.btn2xTime = Make<Button>("2xTimeButton", master.mainView.transform);
         master.btn2xTime.gameObject.AddComponent<Animator>();
+        Cards.Build(master);
 
         GameCanvasUIManager canvas = Make<GameCanvasUIManager>("GameCanvas");
         canvas.gameCanvas = canvas.gameObject;
@@ -75,7 +76,7 @@ public static partial class Game
         Zone<TargetEnemyZone>("TargetEnemyZone", RoadPoints[RoadPoints.Length - 1], new Vector2(0.6f, 2));
 
         // The managers, in the order their Awake and OnEnable calls need each other.
-        Make<AudioManager>("AudioManager");
+        Pieces.Audio(Make<AudioManager>("AudioManager"));
         Make<TutorialManager>("TutorialManager");
         Make<CardManager>("CardManager");
         Make<PositionManager>("PositionManager");
@@ -90,10 +91,14 @@ public static partial class Game
             spawnerManager.enemiesPrefab[i] = new EnemySpawner.EnemyPrefab { enemyType = types[i], enemyPrefab = (GameObject)Resources.Load("Prefabs/Enemies/" + types[i]) };
         Make<SpecialOfferManager>("SpecialOfferManager");
         Make<DailyRewardManager>("DailyRewardManager");
+        Online.Build();
         Make<UIManager>("UIManager");
         GameManager game = Make<GameManager>("GameManager");
         spawner.onClick.AddPersistentListener(game, "CreateTower");
         master.fightBossButton.onClick.AddPersistentListener(game, "FightBoss");
+        Boosters.Build(master);
+        Shop.Build(master);
+        Pieces.Area(master, canvas);
     }
 
     static void Slot(string kind, int index, Transform area, Transform images, Vector3 position)

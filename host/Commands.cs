@@ -29,6 +29,7 @@ public class Commands
                 case "quit": return false;
                 case "call": Call(words[1], words.Skip(2).ToArray()); break;
                 case "tap": Tap(words[1], int.Parse(words[2])); break;
+                case "type": Type(string.Join(" ", words.Skip(1))); break;
                 case "drag": Drag(words[1], words[2]); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
                 case "pause": EngineLoop.Pause(true); break;
@@ -48,9 +49,12 @@ public class Commands
     /// <summary>`call Component.Method args`: what a button wired to that method does.</summary>
     public static object Call(string target, params string[] args)
     {
+        EngineLoop.RunStarts();
         int dot = target.LastIndexOf('.');
         Type type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? throw new ArgumentException("no component " + target.Substring(0, dot));
-        Component component = (Component)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault() ?? throw new ArgumentException("no active " + type.Name);
+        // An active one first, as a visible button would reach; else one on a hidden view.
+        Component component = (Component)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
+            ?? Resources.FindObjectsOfTypeAll<Component>().FirstOrDefault(type.IsInstanceOfType) ?? throw new ArgumentException("no " + type.Name);
         MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
@@ -66,13 +70,23 @@ public class Commands
     /// <summary>`tap popup n`: the n-th button (from 0) of the visible pop-up with that name.</summary>
     public static void Tap(string popupName, int n)
     {
+        // A touch reaches scripts after their Start, as in Unity's frame.
+        EngineLoop.RunStarts();
         UIPopup popup = UIPopup.VisiblePopups.FirstOrDefault(p => p.PopupName == popupName) ?? throw new ArgumentException("no visible pop-up " + popupName);
         popup.ClickButton(n);
+    }
+
+    /// <summary>`type text`: types the text into the input field of the newest visible pop-up that has one.</summary>
+    public static void Type(string text)
+    {
+        TMP_InputField field = UIPopup.VisiblePopups.Select(p => p.GetComponentInChildren<TMP_InputField>()).LastOrDefault(f => f != null) ?? throw new ArgumentException("no visible pop-up with an input field");
+        field.text = text;
     }
 
     /// <summary>`drag merge/0 fire/4`: drags the tower in the first slot onto the second slot (or `trash`).</summary>
     public static void Drag(string from, string to)
     {
+        EngineLoop.RunStarts();
         Transform source = Slot(from);
         if (source.childCount == 0) throw new ArgumentException("no tower in " + from);
         GameObject tower = source.GetChild(0).gameObject;

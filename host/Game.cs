@@ -16,6 +16,8 @@ public static partial class Game
     public static void Boot()
     {
         Prefabs.Register();
+        Pieces.Register();
+        Cards.Register();
         SceneManager.Register("Loader", () => Build(BuildLoader));
         SceneManager.Register("_Map", () => Build(BuildMap));
         for (int area = 1; area <= 8; area++) SceneManager.Register("Area" + area, () => Build(BuildArea));
@@ -62,6 +64,7 @@ public static partial class Game
         Camera camera = Make<Camera>("Main Camera");
         camera.tag = "MainCamera";
         camera.gameObject.AddComponent<CameraShake>();
+        Pieces.MainCamera(camera);
     }
 
     static void BuildLoader()
@@ -77,6 +80,7 @@ public static partial class Game
         level.splashImage = Make<Image>("Splash", level.transform);
         level.splashImage.gameObject.SetActive(false);
         level.progressText = Label("LoadingProgress", level.transform);
+        Pieces.Loader(level);
 
         Make<GameAnalyticsManager>("GameAnalyticsManager");
         Make<IABManager>("IABManager");

@@ -185,6 +185,8 @@ public static class Popups
             c.musicOff = Button(p.transform, "MusicOff", c, "MusicToggle", "True").GetComponent<Button>();
             c.soundOn = Button(p.transform, "SoundOn", c, "SoundToggle", "False").GetComponent<Button>();
             c.soundOff = Button(p.transform, "SoundOff", c, "SoundToggle", "True").GetComponent<Button>();
+            // The icons of the on and off states ("Music on", ...), as `screen` shows them.
+            foreach (Button b in new[] { c.musicOn, c.musicOff, c.soundOn, c.soundOff }) Text(b.transform, "Icon", b.name.Replace("On", " on").Replace("Off", " off"));
             Button(p.transform, "ButtonChangeName", c, "OpenChangeNamePopup");
             Close(p);
             c.username = Text(p.transform, "Username");
@@ -214,6 +216,7 @@ public static class Popups
             c.tower2 = Child<Animator>(p.transform, "Tower2").gameObject;
             c.tower3 = Child<Animator>(p.transform, "Tower3").gameObject;
             PausePlay(p);
+            Pieces.ShieldEnemyIntro(p, c);
         });
     }
 

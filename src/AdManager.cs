@@ -42,6 +42,7 @@ public class AdManager : MonoBehaviour
             tapsellManager = new TapsellManager();
             tapsellManager.RequestErrorEvent = HandleAdError;
             tapsellManager.AdRewardEvent = HandleAdReward;
+            tapsellManager.InterstitialOpenedEvent = HandleMandatoryAdOpened;
             // Requests an ad at startup so one can be ready by the first ShowAd call.
             tapsellManager.RequestAd(TapsellManager.AdType.Default, true);
         }
@@ -82,7 +83,7 @@ public class AdManager : MonoBehaviour
     {
         if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Aldetix)
         {
-           
+            tapsellManager.ShowInterstitialAd();
         }
         else if (PlayerPrefsManager.PUBLISHER == PlayerPrefsManager.PublisherEnum.Telrodex)
         {

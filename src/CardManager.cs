@@ -100,12 +100,12 @@ public class CardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Relies on all tower names lying in one contiguous enum range from SingleTargetTower1 to
-    /// SplashTower4. Reordering the enum changes the result.
+    /// Relies on the tower names lying in two contiguous enum ranges, SingleTargetTower1 to
+    /// SplashTower4 and BreakTower1 to BreakTower4. Reordering the enum changes the result.
     /// </summary>
     public bool isTower(Card.CardName key)
     {
-        if (key >= Card.CardName.SingleTargetTower1 && key <= Card.CardName.SplashTower4)
+        if ((key >= Card.CardName.SingleTargetTower1 && key <= Card.CardName.SplashTower4) || (key >= Card.CardName.BreakTower1 && key <= Card.CardName.BreakTower4))
         {
             return true;
         }
@@ -356,21 +356,25 @@ public class CardManager : MonoBehaviour
             case Card.CardName.PoisonTower1:
             case Card.CardName.FreezTower1:
             case Card.CardName.SplashTower1:
+            case Card.CardName.BreakTower1:
                 return Card.CardType.CommonTower;
             case Card.CardName.SingleTargetTower2:
             case Card.CardName.PoisonTower2:
             case Card.CardName.FreezTower2:
             case Card.CardName.SplashTower2:
+            case Card.CardName.BreakTower2:
                 return Card.CardType.RareTower;
             case Card.CardName.SingleTargetTower3:
             case Card.CardName.PoisonTower3:
             case Card.CardName.FreezTower3:
             case Card.CardName.SplashTower3:
+            case Card.CardName.BreakTower3:
                 return Card.CardType.EpicTower;
             case Card.CardName.SingleTargetTower4:
             case Card.CardName.PoisonTower4:
             case Card.CardName.FreezTower4:
             case Card.CardName.SplashTower4:
+            case Card.CardName.BreakTower4:
                 return Card.CardType.LegendaryTower;
             case Card.CardName.Energy:
                 return Card.CardType.Energy;

@@ -66,7 +66,9 @@ public class ChestManager : MonoBehaviour
         if (PlayerPrefsManager.Instance.HasActiveChest)
         {
             Chest.ChestType chestType = PlayerPrefsManager.Instance.CurrentChestType;
-            GiveChest(() => BuildChest(chestType), chestType);
+            // A boss chest was given for the boss level passed, the one before the current level.
+            int bossLevelNumber = GameManager.Instance.CurrentLevelNumber - 1;
+            GiveChest(() => chestType == Chest.ChestType.Boss ? BuildBossChest(bossLevelNumber) : BuildChest(chestType), chestType);
         }
     }
 
@@ -205,14 +207,19 @@ public class ChestManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the result: the revealed cards are removed and the view closes, or shows the next
-    /// chest waiting.
+    /// Ends the result: the result part (the view holding the result grid) hides, the revealed
+    /// cards are removed and the chest view closes, or shows the next chest waiting.
     /// </summary>
     public void ClaimChest()
     {
         shouldCheckOnHidePopup = false;
         cardPopups.Clear();
         Transform chestResultGrid = MasterCanvasUIManager.Instance.chestResultGrid;
+        UIView resultView = chestResultGrid.GetComponentInParent<UIView>();
+        if (resultView != null && resultView != MasterCanvasUIManager.Instance.chestOpenView)
+        {
+            resultView.Hide();
+        }
         for (int i = chestResultGrid.childCount - 1; i >= 0; i--)
         {
             Destroy(chestResultGrid.GetChild(i).gameObject);
@@ -276,10 +283,6 @@ public class ChestManager : MonoBehaviour
             case Chest.ChestType.Free:
                 chest = new Chest();
                 chest.FreeChest();
-                return chest;
-            case Chest.ChestType.Boss:
-                chest = new Chest();
-                chest.BossChest();
                 return chest;
             default:
                 return new Chest(chestType);

@@ -157,13 +157,13 @@ public class GamePlaySpecialOffer : MonoBehaviour
 				GameManager.Instance.AddEnergy(GameManager.Instance.TowerSpawnerCost * 10 * m, "GamePlay", "LevelFailOffer");
 				break;
 			case UIManager.FailLevelSpecialOfferType.AutoMerge:
-				UIManager.Instance.ActiveAutoMerge(decreaseGem, null, m);
+				UIManager.Instance.ActiveAutoMerge(false, null, m);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Attack2x:
-				UIManager.Instance.Active2xAttack(decreaseGem, null, m);
+				UIManager.Instance.Active2xAttack(false, null, m);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Energy2x:
-				UIManager.Instance.Active2xEnergy(decreaseGem, null, m);
+				UIManager.Instance.Active2xEnergy(false, null, m);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Coin:
 				GameManager.Instance.AddCoin(PlayerPrefsManager.Instance.LevelFailCoinReward * m, "Booster", UIManager.Instance.CurrentBooster.ToString());

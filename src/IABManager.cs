@@ -166,6 +166,8 @@ public class IABManager : MonoBehaviour, IStoreListener
     public void ProcessPurchase(Product product)
     {
         Debug.Log("IAB purchase processed: " + product.definition.id);
+        // A paying player gets no more special offers (UIManager.CheckForSpecialOffer).
+        PlayerPrefsManager.Instance.FirstPurchase = true;
         if (purchaseCallback != null && product.definition.id == GetProductId(purchasingProduct))
         {
             Action<ProductEnum> callback = purchaseCallback;

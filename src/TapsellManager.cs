@@ -10,12 +10,14 @@ public class TapsellManager
 {
     public System.Action AdRewardEvent;
     public System.Action<string, bool> RequestErrorEvent;
+    public System.Action InterstitialOpenedEvent;
 
     //App key is generated when you create an app in panel
     private const string APP_KEY = "YOUR_TAPSELL_APP_KEY";
 
     //Zone ids are generated when you create each ad format panel
     private const string DEFAULT_ZONE_ID = "YOUR_TAPSELL_ZONE_ID";
+    private const string INTERSTITIAL_ZONE_ID = "YOUR_TAPSELL_INTERSTITIAL_ZONE_ID";
 
     /// <summary>
     /// Holds the id of the last loaded rewarded ad; null or empty means none is ready.
@@ -116,6 +118,23 @@ public class TapsellManager
         _responseId = "";
 
         return true;
+    }
+
+    /// <summary>
+    /// Requests an interstitial and shows it as soon as it is filled.
+    /// </summary>
+    public void ShowInterstitialAd()
+    {
+        TapsellPlus.RequestInterstitialAd(INTERSTITIAL_ZONE_ID,
+            adModel => TapsellPlus.ShowInterstitialAd(adModel.responseId,
+                tapsellPlusAdModel =>
+                {
+                    Debug.Log("onOpenAd " + tapsellPlusAdModel.zoneId);
+                    InterstitialOpenedEvent?.Invoke();
+                },
+                tapsellPlusAdModel => Debug.Log("onCloseAd " + tapsellPlusAdModel.zoneId),
+                error => Debug.Log("onShowError " + error.errorMessage)),
+            error => Debug.Log("Interstitial Request Error: " + error.message));
     }
 
     void onAdReward(TapsellPlusAdModel result)

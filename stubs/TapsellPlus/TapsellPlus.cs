@@ -1,6 +1,7 @@
-// Stand-in for the Tapsell Plus ad SDK (TapsellPlusSDK): initialize succeeds, every rewarded
-// request is filled, and a shown rewarded ad opens, rewards and closes. Callbacks arrive on the
-// engine thread on later frames; each step is written to the log.
+// Stand-in for the Tapsell Plus ad SDK (TapsellPlusSDK): initialize succeeds, every rewarded or
+// interstitial request is filled, a shown rewarded ad opens, rewards and closes, and a shown
+// interstitial opens and closes. Callbacks arrive on the engine thread on later frames; each step
+// is written to the log.
 using System;
 using System.Collections.Generic;
 using StubsInternal;
@@ -50,7 +51,17 @@ namespace TapsellPlusSDK
 
         public static void RequestRewardedVideoAd(string zoneId, Action<TapsellPlusAdModel> onResponse, Action<TapsellPlusRequestError> onError)
         {
-            Log("Request rewarded " + zoneId);
+            Request("rewarded", zoneId, onResponse, onError);
+        }
+
+        public static void RequestInterstitialAd(string zoneId, Action<TapsellPlusAdModel> onResponse, Action<TapsellPlusRequestError> onError)
+        {
+            Request("interstitial", zoneId, onResponse, onError);
+        }
+
+        private static void Request(string kind, string zoneId, Action<TapsellPlusAdModel> onResponse, Action<TapsellPlusRequestError> onError)
+        {
+            Log("Request " + kind + " " + zoneId);
             LaterFrame.Run(() =>
             {
                 if (!initialized)
@@ -63,6 +74,31 @@ namespace TapsellPlusSDK
                 loadedAds[responseId] = zoneId;
                 Log("Filled " + zoneId + " " + responseId);
                 onResponse(new TapsellPlusAdModel { responseId = responseId, zoneId = zoneId });
+            });
+        }
+
+        public static void ShowInterstitialAd(string responseId, Action<TapsellPlusAdModel> onOpen, Action<TapsellPlusAdModel> onClose,
+            Action<TapsellPlusErrorModel> onError)
+        {
+            string zoneId;
+            if (responseId == null || !loadedAds.TryGetValue(responseId, out zoneId))
+            {
+                Log("Show failed: no loaded ad " + responseId);
+                LaterFrame.Run(() => onError(new TapsellPlusErrorModel { errorMessage = "No loaded ad for response id " + responseId }));
+                return;
+            }
+            loadedAds.Remove(responseId);
+            TapsellPlusAdModel model = new TapsellPlusAdModel { responseId = responseId, zoneId = zoneId };
+            Log("Show interstitial " + zoneId + " " + responseId);
+            LaterFrame.Run(() =>
+            {
+                Log("Opened " + zoneId);
+                LaterFrame.Run(() =>
+                {
+                    Log("Closed " + zoneId);
+                    onClose(model);
+                });
+                onOpen(model);
             });
         }
 

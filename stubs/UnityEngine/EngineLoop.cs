@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -34,6 +35,9 @@ namespace UnityEngine
         /// <summary>Advances one frame by dt seconds of real time.</summary>
         public static void Frame(float dt)
         {
+            // As in Unity, an await in a script resumes on the thread that runs the frames.
+            if (SynchronizationContext.Current != MainThreadContext.Instance)
+                SynchronizationContext.SetSynchronizationContext(MainThreadContext.Instance);
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -56,6 +60,7 @@ namespace UnityEngine
             ForEachLive(b => Call(b, "Update"));
             RunInvocations();
             RunCoroutines();
+            MainThreadContext.Instance.RunPending();
             FrameUpdate?.Invoke();
             ForEachLive(b => Call(b, "LateUpdate"));
             SceneManagement.SceneManager.ProcessLoads();
@@ -77,7 +82,8 @@ namespace UnityEngine
             }
         }
 
-        static void RunStarts()
+        /// <summary>Sends Start to the behaviours that have not had it yet (input comes after them in Unity's frame).</summary>
+        public static void RunStarts()
         {
             foreach (MonoBehaviour b in behaviours.ToList())
             {
@@ -274,6 +280,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             fixedAccumulator = 0;
             Physics2D.Reset();
+            MainThreadContext.Instance.Clear();
             SceneManagement.SceneManager.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
@@ -356,6 +363,38 @@ namespace UnityEngine
                     if (!c.done && !c.stopped && Object.Alive(b) && c.Ready()) c.Step();
                 }
                 b.coroutines.RemoveAll(c => c.done || c.stopped);
+            }
+        }
+    }
+
+    /// <summary>Runs continuations posted from other threads once a frame, on the frame thread.</summary>
+    sealed class MainThreadContext : SynchronizationContext
+    {
+        internal static readonly MainThreadContext Instance = new MainThreadContext();
+        readonly Queue<(SendOrPostCallback, object)> pending = new Queue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback d, object state) { lock (pending) pending.Enqueue((d, state)); }
+
+        internal void Clear() { lock (pending) pending.Clear(); }
+
+        internal void RunPending()
+        {
+            while (true)
+            {
+                (SendOrPostCallback d, object state) next;
+                lock (pending)
+                {
+                    if (pending.Count == 0) return;
+                    next = pending.Dequeue();
+                }
+                try
+                {
+                    next.d(next.state);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }

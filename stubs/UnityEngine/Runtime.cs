@@ -164,6 +164,12 @@ namespace UnityEngine
         }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path).OfType<T>().ToArray(); }
 
+        /// <summary>Every live scene object of the type, inactive ones too.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return GameObject.All.ToList().SelectMany(g => g.components.OfType<T>().Concat(new[] { g as T }.Where(x => x != null))).ToArray();
+        }
+
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 

@@ -12,8 +12,27 @@ namespace UnityEngine.Purchasing
     public static class StoreStandIn
     {
         // Product id -> localized price text, as listed in the store. Products the game configures
-        // that are not listed here come back unavailable, with no price.
-        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
+        // that are not listed here come back unavailable, with no price. The game's catalog as its
+        // store console lists it (prices in Toman, the default build's store).
+        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>
+        {
+            { "Package1", "9,000 Toman" },
+            { "Package2", "16,000 Toman" },
+            { "Package3", "35,000 Toman" },
+            { "Package4", "65,000 Toman" },
+            { "Package5", "150,000 Toman" },
+            { "Package6", "270,000 Toman" },
+            { "Package1Discounted", "4,500 Toman" },
+            { "Package2Discounted", "8,000 Toman" },
+            { "Package3Discounted", "17,500 Toman" },
+            { "Package4Discounted", "32,500 Toman" },
+            { "Package5Discounted", "75,000 Toman" },
+            { "Package6Discounted", "135,000 Toman" },
+            { "StarterPack", "8,500 Toman" },
+            { "skip2", "49,000 Toman" },
+            { "skip3", "99,000 Toman" },
+            { "skip4", "199,000 Toman" }
+        };
 
         // False: every purchase is declined (unpaid). Only tests set it.
         public static bool AnswerPaid;
