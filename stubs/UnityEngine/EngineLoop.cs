@@ -24,6 +24,8 @@ namespace UnityEngine
         static int deferDepth;
         static float fixedAccumulator;
 
+        static EngineLoop() { Networking.Http.KeepLocal(); }
+
         class Invocation
         {
             public MonoBehaviour target;

@@ -10,8 +10,21 @@ namespace UnityEngine.Networking
 {
     public static class Http
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
         static int pending;
+
+        /// <summary>
+        /// This machine has no network: other HTTP clients in the process (the game server's client) that aim past it are
+        /// sent to a closed port here, so they fail at once as offline instead of calling a fixed address.
+        /// </summary>
+        internal static void KeepLocal() { HttpClient.DefaultProxy = new LocalOnlyProxy(); }
+
+        sealed class LocalOnlyProxy : System.Net.IWebProxy
+        {
+            public System.Net.ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) { return new Uri("http://127.0.0.1:9"); }
+            public bool IsBypassed(Uri host) { return host.IsLoopback; }
+        }
 
         /// <summary>Requests on their way (the start program's fast mode waits for them in real time).</summary>
         public static int Pending { get { return pending; } }
