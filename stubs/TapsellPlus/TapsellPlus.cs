@@ -80,29 +80,17 @@ namespace TapsellPlusSDK
         public static void ShowInterstitialAd(string responseId, Action<TapsellPlusAdModel> onOpen, Action<TapsellPlusAdModel> onClose,
             Action<TapsellPlusErrorModel> onError)
         {
-            string zoneId;
-            if (responseId == null || !loadedAds.TryGetValue(responseId, out zoneId))
-            {
-                Log("Show failed: no loaded ad " + responseId);
-                LaterFrame.Run(() => onError(new TapsellPlusErrorModel { errorMessage = "No loaded ad for response id " + responseId }));
-                return;
-            }
-            loadedAds.Remove(responseId);
-            TapsellPlusAdModel model = new TapsellPlusAdModel { responseId = responseId, zoneId = zoneId };
-            Log("Show interstitial " + zoneId + " " + responseId);
-            LaterFrame.Run(() =>
-            {
-                Log("Opened " + zoneId);
-                LaterFrame.Run(() =>
-                {
-                    Log("Closed " + zoneId);
-                    onClose(model);
-                });
-                onOpen(model);
-            });
+            Show(responseId, onOpen, null, onClose, onError);
         }
 
         public static void ShowRewardedVideoAd(string responseId, Action<TapsellPlusAdModel> onOpen, Action<TapsellPlusAdModel> onReward,
+            Action<TapsellPlusAdModel> onClose, Action<TapsellPlusErrorModel> onError)
+        {
+            Show(responseId, onOpen, onReward, onClose, onError);
+        }
+
+        /// <summary>Plays a loaded ad: open, then the reward (rewarded ads only), then close, a frame apart.</summary>
+        private static void Show(string responseId, Action<TapsellPlusAdModel> onOpen, Action<TapsellPlusAdModel> onReward,
             Action<TapsellPlusAdModel> onClose, Action<TapsellPlusErrorModel> onError)
         {
             string zoneId;
@@ -115,7 +103,12 @@ namespace TapsellPlusSDK
             // An ad is shown once.
             loadedAds.Remove(responseId);
             TapsellPlusAdModel model = new TapsellPlusAdModel { responseId = responseId, zoneId = zoneId };
-            Log("Show rewarded " + zoneId + " " + responseId);
+            Log("Show " + (onReward != null ? "rewarded " : "interstitial ") + zoneId + " " + responseId);
+            Action close = () =>
+            {
+                Log("Closed " + zoneId);
+                onClose(model);
+            };
             // Each step queues the next before calling the game, as the ad plays on regardless of
             // what the game's callback does.
             LaterFrame.Run(() =>
@@ -123,12 +116,13 @@ namespace TapsellPlusSDK
                 Log("Opened " + zoneId);
                 LaterFrame.Run(() =>
                 {
-                    Log("Reward " + zoneId);
-                    LaterFrame.Run(() =>
+                    if (onReward == null)
                     {
-                        Log("Closed " + zoneId);
-                        onClose(model);
-                    });
+                        close();
+                        return;
+                    }
+                    Log("Reward " + zoneId);
+                    LaterFrame.Run(close);
                     onReward(model);
                 });
                 onOpen(model);
