@@ -34,7 +34,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name + (map.Count == 0 ? "(Clone)" : ""), Resources.buildingAsset, false);
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.active = source.activeSelf;
             map[source] = copy;
             foreach (Component c in source.components)

@@ -31,7 +31,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float at;
-            public float repeat;
         }
 
         /// <summary>Advances one frame by dt seconds of real time.</summary>
@@ -40,7 +39,6 @@ namespace UnityEngine
             // As in Unity, an await in a script resumes on the thread that runs the frames.
             if (SynchronizationContext.Current != MainThreadContext.Instance)
                 SynchronizationContext.SetSynchronizationContext(MainThreadContext.Instance);
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += dt;
@@ -306,19 +304,14 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void Schedule(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void Schedule(MonoBehaviour target, string method, float delay)
         {
-            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay, repeat = repeat });
+            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay });
         }
 
         internal static void CancelInvokes(MonoBehaviour target, string method)
         {
             invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.target == (object)target && i.method == method);
         }
 
         static void RunInvocations()
@@ -327,9 +320,8 @@ namespace UnityEngine
             {
                 if (Time.time < i.at) continue;
                 if (!Object.Alive(i.target)) { invocations.Remove(i); continue; }
-                if (i.repeat > 0) i.at += i.repeat;
-                else invocations.Remove(i);
-                if (i.target.isActiveAndEnabled || i.repeat <= 0) Call(i.target, i.method);
+                invocations.Remove(i);
+                Call(i.target, i.method);
             }
         }
 
@@ -480,16 +472,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-        public override bool keepWaiting { get { return Time.unscaledTime < until; } }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -498,44 +480,23 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
-        public event Action<AsyncOperation> completed;
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
+        internal static float unscaledTime { get; set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -17,25 +15,14 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public EventSystem currentInputModule;
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 delta;
         public GameObject pointerDrag;
-        public GameObject pointerPress;
-        public GameObject pointerEnter;
-        public RaycastResult pointerCurrentRaycast;
-        public int clickCount = 1;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
     }
 
     public class EventSystem : UIBehaviour
@@ -50,8 +37,6 @@ namespace UnityEngine.EventSystems
             }
             set { current_ = value; }
         }
-        public GameObject currentSelectedGameObject;
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
 
     public static class ExecuteEvents

@@ -68,13 +68,11 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] bytes = new byte[0];
-        public byte[] data { get { return bytes; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -82,14 +80,11 @@ namespace UnityEngine.Networking
         public string url;
         public string method;
         public DownloadHandler downloadHandler = new DownloadHandler();
-        public long responseCode { get; private set; }
+        long responseCode;
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError { get { return isDone && responseCode == 0; } }
         public bool isHttpError { get { return isDone && responseCode >= 400; } }
-        public Result result { get { return !isDone ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success; } }
-
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public UnityWebRequest(string url) : this(url, "GET") { }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
@@ -98,7 +93,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             // Fetch counts the request as pending before it returns.
             Http.Fetch(method, url).ContinueWith(t =>
             {
@@ -128,7 +123,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public bool isDone { get { return done; } }
         public int bytesDownloaded { get { return done ? body.Length : 0; } }
-        public byte[] bytes { get { return body; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(body); } }
         public override bool keepWaiting { get { return !done; } }
 

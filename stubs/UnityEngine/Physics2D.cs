@@ -6,25 +6,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Force }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
-        internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
+        internal Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+        internal Vector2 Center { get { return transform.position; } }
         internal bool Live { get { return Alive(this) && enabled && gameObject.activeInHierarchy; } }
         internal abstract Vector2 Extent { get; }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            Vector2 d = point - Center;
-            if (this is CircleCollider2D c) return d.magnitude <= c.WorldRadius;
-            return Mathf.Abs(d.x) <= Extent.x && Mathf.Abs(d.y) <= Extent.y;
-        }
     }
 
     public class CircleCollider2D : Collider2D
@@ -45,28 +37,16 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
-        public float drag;
-        public bool isKinematic;
-        public bool simulated = true;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        Vector2 force;
+        Vector2 velocity, force;
 
-        public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
-        public void AddForce(Vector2 f, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass;
-            else force += f;
-        }
-        public void MovePosition(Vector2 p) { transform.position = new Vector3(p.x, p.y, transform.position.z); }
+        public void AddForce(Vector2 f, ForceMode2D mode) { force += f; }
 
         internal void Integrate(float dt)
         {
-            if (!simulated || isKinematic || bodyType != RigidbodyType2D.Dynamic) { force = Vector2.zero; return; }
-            velocity += (force / mass + new Vector2(0, -9.81f * gravityScale)) * dt;
-            velocity *= 1f / (1f + drag * dt);
+            if (bodyType != RigidbodyType2D.Dynamic) { force = Vector2.zero; return; }
+            velocity += (force + new Vector2(0, -9.81f * gravityScale)) * dt;
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
         }
@@ -139,16 +119,6 @@ namespace UnityEngine
             Vector2 center = box.Center, e = box.Extent, p = c.Center;
             var closest = new Vector2(Mathf.Clamp(p.x, center.x - e.x, center.x + e.x), Mathf.Clamp(p.y, center.y - e.y, center.y + e.y));
             return (p - closest).magnitude <= c.WorldRadius;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return colliders.FirstOrDefault(c => c.Live && c.OverlapPoint(point));
-        }
-
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
-        {
-            return colliders.Where(c => c.Live && (c.Center - point).magnitude <= radius + c.Extent.x).ToArray();
         }
     }
 }

@@ -18,28 +18,17 @@ namespace UnityEngine
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Sink("Warning: " + message); }
         public static void LogError(object message) { Sink("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Sink("Exception: " + e); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
-
     public static class Application
     {
         public static string identifier = "com.example.mergetowerdefense";
-        public static string version = "1.0";
-        public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static bool isEditor = false;
-        public static bool isPlaying = true;
-        public static int targetFrameRate = -1;
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Raised by Quit; the start program ends its loop.</summary>
         public static event Action Quitting;
-        public static event Action<string, string, LogType> logMessageReceived;
 
         public static string persistentDataPath
         {
@@ -55,12 +44,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
         public static void Quit() { Debug.Log("[Application] Quit"); Quitting?.Invoke(); }
-        internal static void RaiseLog(string message, string stack, LogType type) { logMessageReceived?.Invoke(message, stack, type); }
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum SystemLanguage { English, Persian, Unknown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class SleepTimeout
     {
@@ -88,8 +72,6 @@ namespace UnityEngine
                 return File.ReadAllText(file);
             }
         }
-        public static string deviceModel = "StandIn";
-        public static string operatingSystem = "Android OS 13";
     }
 
     public enum KeyCode { None, Escape, Space, Return, Backspace, Mouse0 }
@@ -99,8 +81,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static int pressedFrame = -1;
         public static bool multiTouchEnabled = true;
-        public static int touchCount { get { return 0; } }
-        public static Vector3 mousePosition;
 
         /// <summary>Presses a key for the next frame (the start program's `key` command).</summary>
         public static void PressKey(KeyCode key)
@@ -110,8 +90,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return Time.frameCount == pressedFrame && pressed.Contains(key); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-        public static bool GetMouseButtonDown(int button) { return false; }
         internal static void Reset() { pressed.Clear(); pressedFrame = -1; }
     }
 
@@ -152,7 +130,6 @@ namespace UnityEngine
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (type == typeof(Sprite)) return new Sprite { name = name };
             if (type == typeof(AudioClip)) return new AudioClip { name = name };
-            if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
             Debug.LogWarning("Resources.Load: nothing at " + path);
             return null;
         }
@@ -227,23 +204,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-    }
-
-    public class Texture : Object
-    {
-        public int width, height;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
-    public class Material : Object
-    {
-        public Color color = Color.white;
     }
 
     public class AudioClip : Object
@@ -256,30 +216,22 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public float volume = 1f;
-        public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
         /// <summary>The clips played one-shot, newest last (nothing is heard).</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { if (!mute) played.Add(c); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
         public static Camera main
         {
             get { return GameObject.All.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
         }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
     }
 
     public class Animator : Behaviour
@@ -287,12 +239,8 @@ namespace UnityEngine
         /// <summary>The triggers and flags set, for anyone who wants to know (nothing is animated).</summary>
         public readonly List<string> triggers = new List<string>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed = 1f;
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void Play(string state) { triggers.Add(state); }
     }
@@ -301,21 +249,14 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public MainModule main { get { return new MainModule(this); } }
-        public float startLifetime = 1f;
-        public Color startColor = Color.white;
         public float gravityModifier;
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) { isPlaying = false; }
-        public void Clear() { }
 
         public struct MainModule
         {
             readonly ParticleSystem system;
             internal MainModule(ParticleSystem system) { this.system = system; }
-            public Color startColor { get { return system.startColor; } set { system.startColor = value; } }
-            public float startLifetime { get { return system.startLifetime; } set { system.startLifetime = value; } }
             public MinMaxCurve gravityModifier { get { return system.gravityModifier; } set { system.gravityModifier = value.constant; } }
         }
     }
@@ -325,19 +266,5 @@ namespace UnityEngine
         public float constant;
         public MinMaxCurve(float constant) { this.constant = constant; }
         public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-    }
-
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-        public int sortingOrder;
-        public Material material = new Material();
-    }
-
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX;
     }
 }

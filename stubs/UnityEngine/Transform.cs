@@ -22,15 +22,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentRef == null) return;
-            parentRef.children.Remove(this);
-            parentRef.children.Insert(Math.Min(index, parentRef.children.Count), this);
-        }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Vector3 position
@@ -43,16 +34,13 @@ namespace UnityEngine
             get { return Quaternion.Euler(0, 0, WorldAngle); }
             set { angleZ = value.eulerAngles.z - (parentRef == null ? 0 : parentRef.WorldAngle); }
         }
-        public Quaternion localRotation { get { return Quaternion.Euler(0, 0, angleZ); } set { angleZ = value.eulerAngles.z; } }
         public Vector3 eulerAngles { get { return new Vector3(0, 0, WorldAngle); } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return new Vector3(0, 0, angleZ); } set { angleZ = value.z; } }
         float WorldAngle { get { return angleZ + (parentRef == null ? 0 : parentRef.WorldAngle); } }
         public Vector3 right
         {
             get { float r = WorldAngle * Mathf.Deg2Rad; return new Vector3(Mathf.Cos(r), Mathf.Sin(r), 0); }
             set { rotation = Quaternion.Euler(0, 0, Mathf.Atan2(value.y, value.x) * Mathf.Rad2Deg); }
         }
-        public Vector3 up { get { float r = WorldAngle * Mathf.Deg2Rad; return new Vector3(-Mathf.Sin(r), Mathf.Cos(r), 0); } }
         public Vector3 lossyScale
         {
             get
@@ -92,14 +80,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentRef) if (t == p) return true;
-            return false;
-        }
-
-        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         internal IEnumerable<Transform> SelfAndDescendants()
@@ -122,22 +102,18 @@ namespace UnityEngine
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform c in t.children.ToList()) Collect(c, includeInactive, list);
         }
-        public new T GetComponentInParent<T>() { return GetComponentsInParent<T>().FirstOrDefault(); }
-        public new T[] GetComponentsInParent<T>()
+        public new T GetComponentInParent<T>()
         {
-            var list = new List<T>();
-            for (Transform t = this; t != null; t = t.parentRef) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
+            for (Transform t = this; t != null; t = t.parentRef)
+            {
+                T[] found = t.gameObject.GetComponents<T>();
+                if (found.Length > 0) return found[0];
+            }
+            return default(T);
         }
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
-        public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 }

@@ -14,21 +14,13 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public int sortingOrder;
-        public static void ForceUpdateCanvases() { }
     }
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -39,29 +31,24 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite;
         public Type type = Type.Simple;
         public float fillAmount = 1f;
-        public bool preserveAspect;
         public void SetNativeSize() { }
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : UIBehaviour
@@ -106,20 +93,9 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public float verticalNormalizedPosition = 1f;
-        public float horizontalNormalizedPosition;
-        public Vector2 velocity;
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 
-    public abstract class LayoutGroup : UIBehaviour { }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
-        public int constraintCount;
     }
-
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing; }
 }
