@@ -1,5 +1,5 @@
 // Stand-in for the NiobiumStudios Daily Rewards asset: a scene singleton holding the reward of each
-// day (day 1 first) and raising onClaimPrize when a day's prize is claimed.
+// day (day 1 first) and the onClaimPrize event the game listens to.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -50,14 +50,6 @@ namespace NiobiumStudios
         public Reward GetReward(int day)
         {
             return rewards[day - 1];
-        }
-
-        // Claims the prize of the given day (1 = first day) and tells the listeners.
-        public void ClaimPrize(int day)
-        {
-            Reward reward = GetReward(day);
-            Debug.Log("[DailyRewards] Day " + day + " claimed: " + reward.reward + " " + reward.unit);
-            onClaimPrize?.Invoke(day);
         }
     }
 }

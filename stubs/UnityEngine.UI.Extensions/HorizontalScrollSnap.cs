@@ -39,16 +39,6 @@ namespace UnityEngine.UI.Extensions
             PageChanged.Invoke(screenIndex);
         }
 
-        public void NextScreen()
-        {
-            GoToScreen(CurrentPage + 1);
-        }
-
-        public void PreviousScreen()
-        {
-            GoToScreen(CurrentPage - 1);
-        }
-
         private void Update()
         {
             // Waits for the first Update so that a Start elsewhere can set StartingScreen first.
