@@ -6,6 +6,7 @@ using Doozy.Engine;
 using Doozy.Engine.UI;
 using RTLTMPro;
 using UnityEngine;
+using static Popups;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -204,20 +205,6 @@ public static class Cards
         master.basicChestBuyBtn.onClick.AddPersistentListener(manager, "OnBasicChestButtonClick");
         Game.Make<Button>("PowerChestButton", master.shopLootBoxSection).onClick.AddPersistentListener(manager, "OnPowerChestButtonClick");
         Game.Make<Button>("UltraChestButton", master.shopLootBoxSection).onClick.AddPersistentListener(manager, "OnUltraChestButtonClick");
-    }
-
-    static T Child<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
-    }
-
-    static RTLTextMeshPro Text(Transform parent, string name, string text = "")
-    {
-        RTLTextMeshPro label = Child<RTLTextMeshPro>(parent, name);
-        label.text = text;
-        return label;
     }
 }
 

@@ -85,18 +85,8 @@ public static class Popups
         Add("SpecialOfferPopup", p =>
         {
             var c = Add<SpecialOfferPopup>(p);
-            UIButton buy = Button(p.transform, "ButtonBuy", c, "PurchaseOffer");
+            Offer(c, p.transform);
             Close(p);
-            c.offerTitle = Text(p.transform, "OfferTitle");
-            c.deadLineTimeText = Text(p.transform, "DeadLine");
-            Box(p.transform, 1, out c.box1Icon, out c.box1ValueText);
-            Box(p.transform, 2, out c.box2Icon, out c.box2ValueText);
-            Box(p.transform, 3, out c.box3Icon, out c.box3ValueText);
-            c.oldPriceText = Text(buy.transform, "OldPrice");
-            c.newPriceText = Text(buy.transform, "NewPrice");
-            c.ticketImage = Child<Image>(p.transform, "Ticket");
-            c.ticketTitleText = Text(c.ticketImage.transform, "TicketTitle");
-            c.VFX = Child<ParticleSystem>(p.transform, "VFX");
             On(p, c, "InitAfterShow");
         });
 
@@ -273,6 +263,22 @@ public static class Popups
         next = Text(row.transform, "UpdateAmount");
     }
 
+    /// <summary>An offer's content (title, deadline, three boxes, buy button with prices, ticket, VFX): the pop-up's and the shop box's.</summary>
+    internal static void Offer(SpecialOfferPopup c, Transform root)
+    {
+        UIButton buy = Button(root, "ButtonBuy", c, "PurchaseOffer");
+        c.offerTitle = Text(root, "OfferTitle");
+        c.deadLineTimeText = Text(root, "DeadLine");
+        Box(root, 1, out c.box1Icon, out c.box1ValueText);
+        Box(root, 2, out c.box2Icon, out c.box2ValueText);
+        Box(root, 3, out c.box3Icon, out c.box3ValueText);
+        c.oldPriceText = Text(buy.transform, "OldPrice");
+        c.newPriceText = Text(buy.transform, "NewPrice");
+        c.ticketImage = Child<Image>(root, "Ticket");
+        c.ticketTitleText = Text(c.ticketImage.transform, "TicketTitle");
+        c.VFX = Child<ParticleSystem>(root, "VFX");
+    }
+
     static void Box(Transform parent, int n, out Image icon, out RTLTextMeshPro value)
     {
         icon = Child<Image>(parent, "Box" + n);
@@ -351,9 +357,9 @@ public static class Popups
         return go;
     }
 
-    static T Child<T>(Transform parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+    internal static T Child<T>(Transform parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 
-    static RTLTextMeshPro Text(Transform parent, string name, string text = "")
+    internal static RTLTextMeshPro Text(Transform parent, string name, string text = "")
     {
         var label = Child<RTLTextMeshPro>(parent, name);
         label.text = text;

@@ -80,32 +80,7 @@ public static class Shop
     static GameObject OfferBox()
     {
         var go = new GameObject("ShopSpecialOfferBox");
-        SpecialOfferPopup box = go.AddComponent<SpecialOfferPopup>();
-        box.offerTitle = Text(go.transform, "OfferTitle");
-        box.deadLineTimeText = Text(go.transform, "DeadLine");
-        box.box1Icon = Child<Image>(go.transform, "Box1");
-        box.box1ValueText = Text(box.box1Icon.transform, "Value");
-        box.box2Icon = Child<Image>(go.transform, "Box2");
-        box.box2ValueText = Text(box.box2Icon.transform, "Value");
-        box.box3Icon = Child<Image>(go.transform, "Box3");
-        box.box3ValueText = Text(box.box3Icon.transform, "Value");
-        Button buy = Child<Button>(go.transform, "ButtonBuy");
-        buy.targetGraphic = buy.gameObject.AddComponent<Image>();
-        buy.onClick.AddPersistentListener(box, "PurchaseOffer");
-        box.oldPriceText = Text(buy.transform, "OldPrice");
-        box.newPriceText = Text(buy.transform, "NewPrice");
-        box.ticketImage = Child<Image>(go.transform, "Ticket");
-        box.ticketTitleText = Text(box.ticketImage.transform, "TicketTitle");
-        box.VFX = Child<ParticleSystem>(go.transform, "VFX");
+        Popups.Offer(go.AddComponent<SpecialOfferPopup>(), go.transform);
         return go;
     }
-
-    static T Child<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
-    }
-
-    static RTLTextMeshPro Text(Transform parent, string name) { return Child<RTLTextMeshPro>(parent, name); }
 }
