@@ -114,6 +114,7 @@ public static class Cards
     static void CardsView(MasterCanvasUIManager master)
     {
         UIView view = Game.View("General", "Cards", master.transform, false);
+        PausePlay(view);
         view.OnShow.AddListener(() => CardManager.Instance.ScrollToTop());
         view.OnHide.AddListener(() => CardManager.Instance.DisableCardViewScrollRect());
         master.cardsViewButton = Game.Make<Button>("CardsViewButton", master.mainView.transform);
@@ -164,6 +165,7 @@ public static class Cards
     static void ChestViews(MasterCanvasUIManager master)
     {
         UIView open = master.chestOpenView;
+        PausePlay(open);
         Game.Make<UIButton>("TapArea", open.transform).OnClick.AddPersistentListener(master, "OpenChestViewOnClick");
         UIButton openButton = Game.Make<UIButton>("OpenChestButton", open.transform);
         ChestOpenButton chestOpen = openButton.gameObject.AddComponent<ChestOpenButton>();
@@ -173,6 +175,7 @@ public static class Cards
         master.openChestButton = openButton;
 
         UIView result = Game.View("General", "ChestResult", open.transform, false);
+        PausePlay(result);
         var grid = Game.Make<GridLayoutGroup>("ChestResultGrid", result.transform);
         master.chestResultGrid = grid.transform;
         master.claimChestBtn = Game.Make<Button>("ClaimButton", result.transform);

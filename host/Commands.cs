@@ -15,6 +15,9 @@ public class Commands
     /// <summary>True while a `wait` is running: the loop keeps running frames and holds the next commands.</summary>
     public bool Busy { get { return waiting > 0; } }
 
+    /// <summary>True from `pause` to `resume`: the app is in the background and gets no frames.</summary>
+    public bool Paused { get; private set; }
+
     public void Advance(float dt) { waiting -= dt; }
 
     /// <summary>Runs one command line; false for `quit`.</summary>
@@ -29,11 +32,12 @@ public class Commands
                 case "quit": return false;
                 case "call": Call(words[1], words.Skip(2).ToArray()); break;
                 case "tap": Tap(words[1], int.Parse(words[2])); break;
+                case "press": Press(words[1]); break;
                 case "type": Type(string.Join(" ", words.Skip(1))); break;
                 case "drag": Drag(words[1], words[2]); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
-                case "pause": EngineLoop.Pause(true); break;
-                case "resume": EngineLoop.Pause(false); break;
+                case "pause": EngineLoop.Pause(Paused = true); break;
+                case "resume": EngineLoop.Pause(Paused = false); break;
                 case "wait": waiting = float.Parse(words[1], CultureInfo.InvariantCulture); break;
                 case "screen": Console.WriteLine(Screen()); break;
                 default: Console.WriteLine("unknown command: " + words[0]); break;
@@ -55,8 +59,10 @@ public class Commands
         // An active one first, as a visible button would reach; else one on a hidden view.
         Component component = (Component)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
             ?? Resources.FindObjectsOfTypeAll<Component>().FirstOrDefault(type.IsInstanceOfType) ?? throw new ArgumentException("no " + type.Name);
-        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        // Public methods only, as a button wired in the editor reaches.
+        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+            ?? throw new ArgumentException("no public method " + target + " taking " + args.Length + " argument(s)");
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         return method.Invoke(component, values);
     }
@@ -72,8 +78,22 @@ public class Commands
     {
         // A touch reaches scripts after their Start, as in Unity's frame.
         EngineLoop.RunStarts();
-        UIPopup popup = UIPopup.VisiblePopups.FirstOrDefault(p => p.PopupName == popupName) ?? throw new ArgumentException("no visible pop-up " + popupName);
-        popup.ClickButton(n);
+        UIPopup popup = UIPopup.VisiblePopups.LastOrDefault(p => p.PopupName == popupName) ?? throw new ArgumentException("no visible pop-up " + popupName);
+        if (!popup.ClickButton(n))
+            throw new ArgumentException("no button " + n + " on " + popupName + " (its buttons: " + string.Join(", ", popup.GetButtons().Select(b => b.name)) + ")");
+    }
+
+    /// <summary>`press name`: presses the active, visible button (UIButton or Button) whose object has that name.</summary>
+    public static void Press(string name)
+    {
+        EngineLoop.RunStarts();
+        GameObject target = UnityEngine.Object.FindObjectsOfType<Component>()
+            .Where(c => c is UIButton u && u.enabled || c is UnityEngine.UI.Button b && b.IsInteractable())
+            .Select(c => c.gameObject).FirstOrDefault(g => g.name == name) ?? throw new ArgumentException("no visible button " + name);
+        UIButton uiButton = target.GetComponent<UIButton>();
+        if (uiButton != null) uiButton.Press();
+        UnityEngine.UI.Button button = target.GetComponent<UnityEngine.UI.Button>();
+        if (button != null) button.Press();
     }
 
     /// <summary>`type text`: types the text into the input field of the newest visible pop-up that has one.</summary>
@@ -112,6 +132,10 @@ public class Commands
         lines.Add("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         lines.Add("views: " + string.Join(", ", UIView.VisibleViews.Select(v => v.ViewCategory + "/" + v.ViewName)));
         lines.Add("pop-ups: " + string.Join(", ", UIPopup.VisiblePopups.Select(p => p.PopupName)));
+        // The board: the tower in each slot (FireSlot3 is fire/3), its race, type and merge level.
+        foreach (UITower tower in UnityEngine.Object.FindObjectsOfType<UITower>())
+            if (GameCanvasUIManager.Instance != null && tower.transform.parent.parent is Transform area && (area == GameCanvasUIManager.Instance.mergeArea || area == GameCanvasUIManager.Instance.fireArea))
+                lines.Add("  " + tower.transform.parent.name + ": " + tower.towerRace + " " + tower.towerName + " merge level " + tower.MergeLevel);
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
             if (!string.IsNullOrEmpty(t.text)) lines.Add("  " + t.name + ": " + t.text);
         foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())

@@ -105,10 +105,13 @@ public static partial class Game
             map.areasImageList[i] = Make<Image>("Area" + (i + 1), scroll.Content);
             Label("Title", map.areasImageList[i].transform, "Area " + (i + 1));
         }
-        map.lockImage = new GameObject("LockImage");
-        map.lockImage.transform.SetParent(map.transform, false);
-        map.lockImage.SetActive(false);
-        Label("Lock", map.lockImage.transform, "Locked");
+        // A prefab: MapManager.Start puts a copy on each area after the current one.
+        map.lockImage = Resources.Register("Prefabs/UI/LockImage", () =>
+        {
+            var lockImage = new GameObject("LockImage");
+            Popups.Text(lockImage.transform, "Lock", "Locked");
+            return lockImage;
+        });
         map.startButton = Make<Button>("StartButton", map.transform);
         map.startButton.onClick.AddPersistentListener(map, "LoadCurrentArea");
         map.progressText = Label("Progress", map.transform);

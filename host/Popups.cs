@@ -161,7 +161,7 @@ public static class Popups
             c.tab2 = Child<Image>(p.transform, "Tab2");
             c.globallistScrollRect = List(c.tab2.transform, out c.globalListTransform);
             c.loadingImage = Child(p.transform, "Loading", false);
-            c.connectFailedText = Text(p.transform, "ConnectFailed", ScriptLocalization.No_internet_access);
+            c.connectFailedText = Localized(p.transform, "ConnectFailed", "No internet access");
             c.connectFailedText.gameObject.SetActive(false);
             c.normalRowPrefab = Row("LeaderboardRow");
             c.userRowPrefab = Row("LeaderboardUserRow");
@@ -244,6 +244,7 @@ public static class Popups
         for (int i = 0; i < (tower ? 7 : 5); i++) DataImage(p, images[i], i != 3 && i != 4);
         Child(p.transform, "UpgradeArrow");
         c.upgradeFX = Child<ParticleSystem>(p.transform, "UpgradeFX");
+        PausePlay(p);
         if (!tower) return;
         Text(p.transform, "TextIsActive");
         c.powerText = p.Data.Labels[6].GetComponent<RTLTextMeshPro>();
@@ -295,12 +296,12 @@ public static class Popups
         item.dayText = Text(item.transform, "DayText");
         item.content = Child(item.transform, "Content");
         item.rewards = new List<DailyRewardRewards>();
-        string chestName = chest == DayChest.Silver ? ScriptLocalization.Basic_Chest : chest == DayChest.Golden ? ScriptLocalization.Power_Chest : ScriptLocalization.Ultra_Chest;
+        string chestTerm = chest == DayChest.Silver ? "Basic Chest" : chest == DayChest.Golden ? "Power Chest" : "Ultra Chest";
         foreach (var (type, amount) in rewards)
         {
             item.rewards.Add(new DailyRewardRewards { rewardType = type, rewardAmount = amount });
             Child<Image>(item.content.transform, type + "Icon");
-            if (type == Reward.Chest) Text(item.content.transform, "ChestName", chestName);
+            if (type == Reward.Chest) Localized(item.content.transform, "ChestName", chestTerm);
             else Text(item.content.transform, type + "Amount", "x" + amount);
         }
         item.disableLayer = Child(item.transform, "DisableLayer", false);
@@ -366,6 +367,14 @@ public static class Popups
         return label;
     }
 
+    /// <summary>A text that takes its term's translation each time it shows, as a localized text does.</summary>
+    static RTLTextMeshPro Localized(Transform parent, string name, string term)
+    {
+        RTLTextMeshPro label = Text(parent, name);
+        label.gameObject.AddComponent<LocalizedText>().term = term;
+        return label;
+    }
+
     static void Label(UIPopup p, string name, Transform parent = null) { p.Data.Labels.Add(Text(parent ?? p.transform, name).gameObject); }
 
     static void DataImage(UIPopup p, string name, bool active = true)
@@ -407,6 +416,15 @@ public static class Popups
         actions.thisObject = p.gameObject;
         On(p, actions, "PauseGamePlay", "ResumeGamePlay");
     }
+
+    /// <summary>The same for a view over play (cards, shop, chest open and result).</summary>
+    internal static void PausePlay(UIView view)
+    {
+        var actions = view.gameObject.AddComponent<GameActions>();
+        actions.thisObject = view.gameObject;
+        view.OnShow.AddPersistentListener(actions, "PauseGamePlay");
+        view.OnHide.AddPersistentListener(actions, "ResumeGamePlay");
+    }
 }
 
 /// <summary>A chest info pop-up's buy button: a prefab cannot point at the scene's ChestManager, so it points here and
@@ -421,4 +439,12 @@ public class ChestInfoPopupBuy : MonoBehaviour
         else if (chestType == Chest.ChestType.Power) ChestManager.Instance.PowerChest(false);
         else ChestManager.Instance.UltraChest(false);
     }
+}
+
+/// <summary>I2's localized text on a prefab's label: sets the label to its term in the chosen language when it shows.</summary>
+public class LocalizedText : MonoBehaviour
+{
+    public string term;
+
+    void OnEnable() { GetComponent<TMP_Text>().text = LocalizationManager.GetTranslation(term); }
 }

@@ -41,7 +41,7 @@ public static class Program
                 }
                 if (lines.IsCompleted && fast) break;
             }
-            EngineLoop.Frame(FrameTime);
+            if (!commands.Paused) EngineLoop.Frame(FrameTime);
             commands.Advance(FrameTime);
             if (fast)
             {

@@ -17,6 +17,7 @@ public static class Shop
         // view's hide restores the sections.
         ShopManager manager = view.GetComponentInChildren<ShopManager>(true) ?? Game.Make<ShopManager>("ShopManager", shop);
         view.OnHide.AddPersistentListener(manager, "OnHideView");
+        Popups.PausePlay(view);
         master.shopViewScrollRect = Game.Make<ScrollRect>("Scroll", shop);
         view.gameObject.AddComponent<ScrollViewHelper>().scrollRect = master.shopViewScrollRect;
         master.shopGemAmountIcon = Game.Make<Image>("ShopGemIcon", shop).gameObject;

@@ -117,6 +117,9 @@ public class CardTests : Play
         RunUntil(() => ChestViewShown, 120);
         Assert.Equal(Chest.ChestType.Boss, PlayerPrefsManager.Instance.CurrentChestType);
         RunUntil(() => GameManager.Instance.CurrentLevelNumber == 9);
+        // No level is played behind the chest view.
+        Run(10);
+        Assert.Empty(EnemySpawner.Instance.spawnedEnemies);
         // Not opened before a restart: it is offered again.
         Quit();
         StartArea();
@@ -132,7 +135,10 @@ public class CardTests : Play
     {
         StartAreaAt(351, 6);
         Assert.True(ChestViewShown);
+        // The shield enemy's intro closes first; play resumes once the chest is claimed.
+        UIPopup.VisiblePopups.Single(p => p.PopupName == "ShieldEnemyIntroPopup").Hide();
         var cards = OpenChest();
+        Assert.False(GameManager.Instance.IsPlayPaused);
         Assert.Contains(cards, c => c.card.cardName == Name.BreakTower1);
         Assert.Equal(9, Cards(cards));
         Assert.True(State(Name.BreakTower4).isActive);
@@ -182,6 +188,22 @@ public class CardTests : Play
         OpenCard(Name.BreakTower2);
         Commands.Tap("TowerCardPropertiesPopup", 1);
         Run(0.1f);
+    }
+
+    [Fact]
+    public void TheCardsViewPausesPlayAndWhenItClosesTheBoardTakesTheTypeSetActive()
+    {
+        StartAreaAt(21);
+        TowerInFireSlot("SingleTarget", 1, 0);
+        State(Name.SingleTargetTower2).isLocked = false;
+        OpenCard(Name.SingleTargetTower2).Data.Buttons[1].Press();
+        Assert.True(GameManager.Instance.IsPlayPaused);
+        UIPopup.VisiblePopups.Single().Hide();
+        Assert.Equal(TowerManager.TowerType.Tower1, TowerIn("fire/0").towerName);
+        Master.cardsViewCloseBtn.Press();
+        Run(0.1f);
+        Assert.False(GameManager.Instance.IsPlayPaused);
+        Assert.Equal(TowerManager.TowerType.Tower2, TowerIn("fire/0").towerName);
     }
 
     [Fact]

@@ -149,6 +149,7 @@ public class OnlineTests : Play, IDisposable
         Assert.False(Shows("DailyRewardPopup"));
         LeaderboardPopup popup = Leaderboard();
         Assert.True(popup.connectFailedText.gameObject.activeSelf);
+        Assert.Equal(I2.Loc.ScriptLocalization.No_internet_access, popup.connectFailedText.text);
     }
 
     public new void Dispose()

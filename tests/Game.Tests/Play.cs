@@ -18,6 +18,8 @@ public abstract class Play : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         // Offline: the game's hosts are sent to a closed port on this machine, so requests fail at once.
         Environment.SetEnvironmentVariable("GAME_HOSTS", "api.gameconfig.example=127.0.0.1:9,api.time-service.example=127.0.0.1:9,www.google.com=127.0.0.1:9");
+        // The language of a new device, until the game sets its own.
+        I2.Loc.LocalizationManager.CurrentLanguage = "English";
         Debug.Sink = line => { lock (Log) Log.Add(line); };
         EngineLoop.Reset();
     }

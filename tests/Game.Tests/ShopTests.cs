@@ -31,6 +31,20 @@ public class ShopTests : Play, IDisposable
     }
 
     [Fact]
+    public void BuyGemOpensTheShopOverPlayAndClosingItLetsTheLevelGoOn()
+    {
+        StartAreaAt(21);
+        Commands.Call("UIManager.On2xEnergyClicked");
+        Commands.Tap("BoosterPopup", 1);
+        Commands.Tap("YesNoPopup", 0);
+        Assert.True(UIView.IsViewVisible("General", "Shop"));
+        UIPopup.VisiblePopups.Single().Hide();
+        Assert.True(GameManager.Instance.IsPlayPaused);
+        Commands.Press("ShopCloseButton");
+        Assert.False(GameManager.Instance.IsPlayPaused);
+    }
+
+    [Fact]
     public void AnUnpaidPurchaseGrantsNothingAndLeavesTheDiscountedButtons()
     {
         StartAreaAt(21);

@@ -11,6 +11,7 @@ public class StartTests : Play
         Assert.Contains(Log, l => l.Contains("Connection Failed"));
         Run(0.5f);
         Assert.Contains("Progress: 1/50", Commands.Screen());
+        Assert.Equal(7, Commands.Screen().Split("Lock: Locked").Length - 1);
 
         Commands.Call("MapManager.LoadCurrentArea");
         RunUntil(() => GameManager.Instance != null);
