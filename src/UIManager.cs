@@ -1053,7 +1053,7 @@ public class UIManager : MonoBehaviour
             if(enemies[i])
             {
                 Enemy enemy = enemies[i].GetComponent<Enemy>();
-                enemy.Damage(TowerManager.Instance.AllImpactDamages[TowerManager.TowerRace.Poison][GameManager.Instance.TowerSpawnerLevel * 3], TowerManager.TowerRace.Poison);
+                enemy.Damage(TowerManager.Instance.AllImpactDamages[TowerManager.TowerRace.Freeze][GameManager.Instance.TowerSpawnerLevel * 3], TowerManager.TowerRace.Poison);
                 enemy.Poisoned(TowerManager.Instance.AllDamagesOverTime[TowerManager.TowerRace.Poison][GameManager.Instance.TowerSpawnerLevel * 3] / 5d, 10, 0.5f, TowerManager.TowerRace.Poison);
             }
         }

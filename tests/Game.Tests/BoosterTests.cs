@@ -120,7 +120,7 @@ public class BoosterTests : Play
         Assert.Equal(health, enemies.Select(e => e.RemainingHealth));
         Commands.Call("UIManager.OnFireBoosterButtonClicked");
         Assert.False(PlayerPrefsManager.Instance.IsFireBoosterActive);
-        Run(0.6f);
+        // The hit lands at once, before the first poison tick.
         Assert.All(enemies.Select((e, i) => e.RemainingHealth < health[i]), Assert.True);
 
         Commands.Call("UIManager.OnFireBoosterButtonClicked");
@@ -128,7 +128,6 @@ public class BoosterTests : Play
         enemies = Enemies();
         health = enemies.Select(e => e.RemainingHealth).ToArray();
         Commands.Call("UIManager.OnFireBoosterButtonClicked");
-        Run(0.6f);
         Assert.All(enemies.Select((e, i) => e.RemainingHealth < health[i]), Assert.True);
     }
 
