@@ -959,10 +959,10 @@ public class GameManager : MonoBehaviour
         if (CurrentLevelNumber > 18 || PlayerPrefsManager.Instance.LastPassedLevel > 17)
         {
             DailyRewardManager.instance.CheckDailyRewardStatus();
-            MasterCanvasUIManager.Instance.dailyRewardButton.image.sprite = UIManager.Instance.activeDailyReward;
+            MasterCanvasUIManager.Instance.dailyRewardButton.image.sprite = UIManager.Instance.dailyRewardEnabledSprite;
         }else if (PlayerPrefsManager.Instance.LastPassedLevel < 18)
         {
-            MasterCanvasUIManager.Instance.dailyRewardButton.image.sprite = UIManager.Instance.inactiveDailyReward;
+            MasterCanvasUIManager.Instance.dailyRewardButton.image.sprite = UIManager.Instance.dailyRewardDisabledSprite;
         }
         UIManager.Instance.Active2xTime(true);
         if (fightBossButtonClicked && BossLevelFailed) {
