@@ -51,7 +51,7 @@ public class Commands
     {
         EngineLoop.RunStarts();
         int dot = target.LastIndexOf('.');
-        Type type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? throw new ArgumentException("no component " + target.Substring(0, dot));
+        Type type = typeof(GameManager).Assembly.GetType(target.Substring(0, dot)) ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(t => t.Name == target.Substring(0, dot) && t.IsSubclassOf(typeof(Component))) ?? throw new ArgumentException("no component " + target.Substring(0, dot));
         // An active one first, as a visible button would reach; else one on a hidden view.
         Component component = (Component)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()
             ?? Resources.FindObjectsOfTypeAll<Component>().FirstOrDefault(type.IsInstanceOfType) ?? throw new ArgumentException("no " + type.Name);

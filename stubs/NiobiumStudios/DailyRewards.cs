@@ -1,5 +1,5 @@
 // Stand-in for the NiobiumStudios Daily Rewards asset: a scene singleton holding the reward of each
-// day (day 1 first) and the onClaimPrize event the game listens to.
+// day (day 1 first) and raising onClaimPrize when a day's prize is claimed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -50,6 +50,12 @@ namespace NiobiumStudios
         public Reward GetReward(int day)
         {
             return rewards[day - 1];
+        }
+
+        // What the asset's claim button calls: claims the prize of the given day (1..7) and tells the listeners.
+        public void ClaimPrize(int day)
+        {
+            onClaimPrize?.Invoke(day);
         }
     }
 }
