@@ -1,4 +1,4 @@
-// Helper for the SDK stand-ins (ads, Metrix, store, Play review): runs their callbacks on the engine
+// Helper for the SDK stand-ins (ads, Metrix, GameAnalytics, store, Play review): runs their callbacks on the engine
 // thread on a later frame, as the real SDKs call back on the main thread. Internal to Stubs.
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,13 @@
 // Stand-in for the GameAnalytics SDK (GameAnalyticsSDK): every event is written to the log.
-// No remote configs are ever fetched, so IsRemoteConfigsReady stays false and
-// OnRemoteConfigsUpdatedEvent is never raised.
+// The remote configs are the string values of the JSON file named by the environment variable
+// GAME_GA_REMOTE_CONFIGS, e.g. {"BossInterval":"120"}: after Initialize they are ready and
+// OnRemoteConfigsUpdatedEvent is raised once, on a later frame. Without the variable they never get ready.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Text.Json;
+using StubsInternal;
 
 namespace GameAnalyticsSDK
 {
@@ -32,11 +37,12 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-#pragma warning disable 0067
         public static event Action OnRemoteConfigsUpdatedEvent;
-#pragma warning restore 0067
 
         private static bool initialized;
+
+        // Null until the configs are received.
+        private static Dictionary<string, string> remoteConfigs;
 
         public static void Initialize()
         {
@@ -46,6 +52,17 @@ namespace GameAnalyticsSDK
             }
             initialized = true;
             Write("Initialized");
+            string path = Environment.GetEnvironmentVariable("GAME_GA_REMOTE_CONFIGS");
+            if (!string.IsNullOrEmpty(path))
+            {
+                Dictionary<string, string> configs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path));
+                LaterFrame.Run(() =>
+                {
+                    remoteConfigs = configs;
+                    Write("Remote configs " + string.Join(", ", configs.Keys));
+                    OnRemoteConfigsUpdatedEvent?.Invoke();
+                });
+            }
         }
 
         public static void NewDesignEvent(string eventName, float eventValue)
@@ -70,13 +87,14 @@ namespace GameAnalyticsSDK
 
         public static bool IsRemoteConfigsReady()
         {
-            return false;
+            return remoteConfigs != null;
         }
 
         public static string GetRemoteConfigsValueAsString(string key, string defaultValue)
         {
-            // No configs are ever received, so every key answers its default.
-            return defaultValue;
+            // A key the configs lack answers its default.
+            string value;
+            return remoteConfigs != null && remoteConfigs.TryGetValue(key, out value) ? value : defaultValue;
         }
 
         private static string Number(float value)
