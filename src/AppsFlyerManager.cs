@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using System.Linq;
+using AppsFlyerSDK;
 using GameAnalyticsSDK;
 
 /// <summary>
-/// Sends GameAnalytics-style events to AppsFlyer. There is no AppsFlyer SDK here, so each event is
-/// written to the log with its name and values, as the other analytics stand-ins do.
+/// Sends GameAnalytics-style events to AppsFlyer.
 /// </summary>
 public static class AppsFlyerManager
 {
@@ -16,7 +15,7 @@ public static class AppsFlyerManager
         eventValues.Add("Amount", value.ToString());
         eventValues.Add("ItemType", item_type);
         eventValues.Add("ItemID", item_id);
-        SendEvent("resource", eventValues);
+        AppsFlyer.sendEvent("resource", eventValues);
     }
 
     public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01)
@@ -24,7 +23,7 @@ public static class AppsFlyerManager
         Dictionary<string, string> eventValues = new Dictionary<string, string>();
         eventValues.Add("ProgressionStatus", progressionStatus.ToString());
         eventValues.Add("Progression01", progression01);
-        SendEvent("progression", eventValues);
+        AppsFlyer.sendEvent("progression", eventValues);
     }
 
     /// <summary>
@@ -34,24 +33,18 @@ public static class AppsFlyerManager
     {
         Dictionary<string, string> eventValues = new Dictionary<string, string>();
         eventValues.Add("Minutes", minutes);
-        SendEvent("play_time", eventValues);
+        AppsFlyer.sendEvent("play_time", eventValues);
     }
 
     public static void NewRewardedAdFinishEvent(string rewardType)
     {
         Dictionary<string, string> eventValues = new Dictionary<string, string>();
         eventValues.Add("RewardType", rewardType);
-        SendEvent("rewarded_ad_finish", eventValues);
+        AppsFlyer.sendEvent("rewarded_ad_finish", eventValues);
     }
 
     public static void NewInterstitialAdStartEvent()
     {
-        SendEvent("interstitial_ad_start", new Dictionary<string, string>());
-    }
-
-    static void SendEvent(string eventName, Dictionary<string, string> eventValues)
-    {
-        string text = string.Join(", ", eventValues.Select(pair => pair.Key + "=" + pair.Value));
-        UnityEngine.Debug.Log("[AppsFlyer] Event " + eventName + " {" + text + "}");
+        AppsFlyer.sendEvent("interstitial_ad_start", new Dictionary<string, string>());
     }
 }
