@@ -11,9 +11,9 @@ namespace UnityEngine.Purchasing
     // The store's side: the price list it answers with, and how it answers purchases.
     public static class StoreStandIn
     {
-        // Product id -> localized price text, as listed in the store. Products the game configures
-        // that are not listed here come back unavailable, with no price. The game's catalog as its
-        // store console lists it (prices in Toman, the default build's store).
+        // Product id -> localized price text, as the store answers it. Products the game configures
+        // that are not listed here come back unavailable, with no price. The prices are the stand-in's
+        // own (in Toman, the default build's store's currency), not taken from any store console.
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>
         {
             { "Package1", "9,000 Toman" },
