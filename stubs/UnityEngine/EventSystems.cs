@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
                 if (current_ == null) current_ = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return current_;
             }
-            set { current_ = value; }
         }
     }
 

@@ -8,8 +8,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class PersistentCall
@@ -47,7 +45,6 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
         protected void InvokePersistent(params object[] dynamicArgs) { foreach (PersistentCall c in persistentCalls.ToList()) c.Invoke(dynamicArgs); }
     }
 
@@ -58,7 +55,6 @@ namespace UnityEngine.Events
         List<UnityAction> Listeners { get { return listeners ?? (listeners = new List<UnityAction>()); } }
         public void AddListener(UnityAction call) { Listeners.Add(call); }
         public void RemoveListener(UnityAction call) { Listeners.Remove(call); }
-        public void RemoveAllListeners() { Listeners.Clear(); }
         public void Invoke()
         {
             InvokePersistent();
@@ -69,15 +65,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        List<UnityAction<T0>> Listeners { get { return listeners ?? (listeners = new List<UnityAction<T0>>()); } }
-        public void AddListener(UnityAction<T0> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Listeners.Remove(call); }
-        public void RemoveAllListeners() { Listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
-            foreach (UnityAction<T0> a in Listeners.ToList()) a(arg0);
         }
     }
 }

@@ -119,8 +119,6 @@ namespace UnityEngine
         volatile bool done;
         byte[] body = new byte[0];
 
-        public string url { get; }
-        public string error { get; private set; }
         public bool isDone { get { return done; } }
         public int bytesDownloaded { get { return done ? body.Length : 0; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(body); } }
@@ -128,12 +126,10 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Http.Fetch("GET", url).ContinueWith(t =>
             {
                 var r = t.Result;
                 body = r.body;
-                error = r.error;
                 done = true;
             });
         }

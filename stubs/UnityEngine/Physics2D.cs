@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode2D { Force }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
     public abstract class Collider2D : Behaviour
     {

@@ -15,12 +15,9 @@ namespace UnityEngine
         /// <summary>Where log lines go; the start program prints them, tests may collect them.</summary>
         public static Action<string> Sink = Console.WriteLine;
         public static void Log(object message) { Sink(message?.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Sink("Warning: " + message); }
         public static void LogError(object message) { Sink("Error: " + message); }
         public static void LogException(Exception e) { Sink("Exception: " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
     }
 
@@ -74,7 +71,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, Mouse0 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -114,8 +111,6 @@ namespace UnityEngine
                 buildingAsset = was;
             }
         }
-
-        public static void Register(string path, Object asset) { assets[path] = asset; }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -193,7 +188,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void Save()
         {
@@ -208,7 +202,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
     }
 
     public class AudioSource : Behaviour
@@ -216,11 +209,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public bool isPlaying { get; private set; }
         /// <summary>The clips played one-shot, newest last (nothing is heard).</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
         public void PlayOneShot(AudioClip c) { if (!mute) played.Add(c); }
     }
 
@@ -241,30 +232,18 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         public void Play(string state) { triggers.Add(state); }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public MainModule main { get { return new MainModule(this); } }
-        public float gravityModifier;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public MainModule main { get { return new MainModule(); } }
+        public void Play() { }
+        public void Stop() { }
 
         public struct MainModule
         {
-            readonly ParticleSystem system;
-            internal MainModule(ParticleSystem system) { this.system = system; }
-            public MinMaxCurve gravityModifier { get { return system.gravityModifier; } set { system.gravityModifier = value.constant; } }
+            public float gravityModifier;
         }
-    }
-
-    public struct MinMaxCurve
-    {
-        public float constant;
-        public MinMaxCurve(float constant) { this.constant = constant; }
-        public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
     }
 }

@@ -6,19 +6,16 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return true; } }
     }
 
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static readonly List<string> buildOrder = new List<string>();
         static readonly List<(string name, AsyncOperation op)> pending = new List<(string, AsyncOperation)>();
         static Scene active;
 
@@ -27,7 +24,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Registers the builder that makes the scene's objects (the start program's scenes).</summary>
         public static void Register(string name, Action build)
         {
-            if (!builders.ContainsKey(name)) buildOrder.Add(name);
             builders[name] = build;
         }
 
@@ -62,7 +58,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in GameObject.All.ToList())
                 if (Object.Alive(go) && go.transform.parent == null && !go.persistent) EngineLoop.DestroyNow(go);
-            active = new Scene { name = name, buildIndex = buildOrder.IndexOf(name) };
+            active = new Scene { name = name };
             EngineLoop.BeginDefer();
             try
             {

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentRef; } set { SetParent(value); } }
+        public Transform parent { get { return parentRef; } }
         public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
@@ -31,10 +31,9 @@ namespace UnityEngine
         }
         public Quaternion rotation
         {
-            get { return Quaternion.Euler(0, 0, WorldAngle); }
             set { angleZ = value.eulerAngles.z - (parentRef == null ? 0 : parentRef.WorldAngle); }
         }
-        public Vector3 eulerAngles { get { return new Vector3(0, 0, WorldAngle); } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return new Vector3(0, 0, WorldAngle); } }
         float WorldAngle { get { return angleZ + (parentRef == null ? 0 : parentRef.WorldAngle); } }
         public Vector3 right
         {
@@ -50,10 +49,7 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(Vector3 eulers) { angleZ += eulers.z; }
-        public void Rotate(float x, float y, float z) { angleZ += z; }
         public void Rotate(Vector3 eulers, Space relativeTo) { angleZ += eulers.z; }
-        public void Translate(Vector3 translation) { local += translation; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)

@@ -29,24 +29,16 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
-    public abstract class MaskableGraphic : Graphic
+    public class Image : Graphic
     {
-    }
-
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Type type = Type.Simple;
         public float fillAmount = 1f;
         public void SetNativeSize() { }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
@@ -55,7 +47,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } set { targetGraphic = value; } }
+        public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } }
         public bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
@@ -71,22 +63,6 @@ namespace UnityEngine.UI
         }
 
         public void OnPointerClick(PointerEventData eventData) { Press(); }
-    }
-
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool on;
-        public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-    }
-
-    public class InputField : Selectable
-    {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        public string text = "";
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onValueChanged = new SubmitEvent();
     }
 
     public class ScrollRect : UIBehaviour
