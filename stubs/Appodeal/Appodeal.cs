@@ -1,7 +1,7 @@
 // Stand-in for the Appodeal ad SDK (AppodealAds.Unity.Api, AppodealAds.Unity.Common): initialize
-// caches one ad of each asked type, a shown rewarded video opens, finishes (the reward) and
-// closes, an interstitial opens and closes, and each shown ad is cached again. Callbacks arrive on
-// the engine thread on later frames; each step is written to the log.
+// caches one ad of each asked type, a shown rewarded video opens, finishes (the reward), closes
+// and is cached again. Callbacks arrive on the engine thread on later frames; each step is written
+// to the log.
 using System.Collections.Generic;
 using AppodealAds.Unity.Common;
 using StubsInternal;
@@ -83,18 +83,6 @@ namespace AppodealAds.Unity.Api
                         rewardedListener?.onRewardedVideoFinished(RewardAmount, RewardName);
                     });
                     rewardedListener?.onRewardedVideoShown();
-                });
-            }
-            else
-            {
-                LaterFrame.Run(() =>
-                {
-                    Log("Interstitial shown");
-                    LaterFrame.Run(() =>
-                    {
-                        Log("Interstitial closed");
-                        Cache(INTERSTITIAL);
-                    });
                 });
             }
             return true;

@@ -58,7 +58,7 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; internal set; }
+        public string Message { get; }
     }
 
     public class AdErrorEventArgs : EventArgs

@@ -1,6 +1,6 @@
 // Stand-in for SimpleJSON: a small JSON tree (object, array, string, number, bool, null) that parses with
 // System.Text.Json and writes itself back as compact JSON text. A missing key reads as a placeholder node
-// that equals null and attaches itself to its parent once something is stored in it (or AsArray/AsObject is read).
+// that equals null and attaches itself to its parent once something is stored in it (or AsArray is read).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -66,7 +66,6 @@ namespace SimpleJSON
 
         public virtual JSONNode this[int index]
         {
-            get { return new JSONLazyCreator(null); }
             set { }
         }
 
@@ -74,12 +73,6 @@ namespace SimpleJSON
         public virtual string Value
         {
             get { return ""; }
-            set { }
-        }
-
-        public virtual int Count
-        {
-            get { return 0; }
         }
 
         public virtual void Add(JSONNode item)
@@ -136,11 +129,6 @@ namespace SimpleJSON
             get { return this as JSONArray; }
         }
 
-        public virtual JSONObject AsObject
-        {
-            get { return this as JSONObject; }
-        }
-
         /// <summary>True for a missing key's placeholder and for a JSON null.</summary>
         internal virtual bool IsNullLike
         {
@@ -185,11 +173,6 @@ namespace SimpleJSON
             sb.Append('"');
         }
 
-        public static implicit operator JSONNode(string s)
-        {
-            return s == null ? (JSONNode)new JSONNull() : new JSONString(s);
-        }
-
         public static implicit operator string(JSONNode d)
         {
             return (d is null || d.IsNullLike) ? null : d.Value;
@@ -205,20 +188,9 @@ namespace SimpleJSON
             return d is null ? 0 : d.AsInt;
         }
 
-        public static implicit operator JSONNode(float n)
-        {
-            // Through the float's shortest text, so 0.1f is written as 0.1.
-            return new JSONNumber(double.Parse(n.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
-        }
-
         public static implicit operator float(JSONNode d)
         {
             return d is null ? 0 : d.AsFloat;
-        }
-
-        public static implicit operator JSONNode(double n)
-        {
-            return new JSONNumber(n);
         }
 
         public static implicit operator double(JSONNode d)
@@ -307,14 +279,6 @@ namespace SimpleJSON
 
         public override JSONNode this[int index]
         {
-            get
-            {
-                if (index < 0 || index >= order.Count)
-                {
-                    return new JSONLazyCreator(null);
-                }
-                return items[order[index]];
-            }
             set
             {
                 if (index >= 0 && index < order.Count)
@@ -322,11 +286,6 @@ namespace SimpleJSON
                     this[order[index]] = value;
                 }
             }
-        }
-
-        public override int Count
-        {
-            get { return order.Count; }
         }
 
         public override void Add(string key, JSONNode item)
@@ -360,17 +319,9 @@ namespace SimpleJSON
     {
         readonly List<JSONNode> items = new List<JSONNode>();
 
-        /// <summary>Reading past the end gives a placeholder that appends itself when filled.</summary>
+        /// <summary>Storing past the end appends.</summary>
         public override JSONNode this[int index]
         {
-            get
-            {
-                if (index < 0 || index >= items.Count)
-                {
-                    return new JSONLazyCreator(v => Add(v));
-                }
-                return items[index];
-            }
             set
             {
                 if (value is null || value.IsNullLike)
@@ -393,11 +344,6 @@ namespace SimpleJSON
         {
             get { return new JSONLazyCreator(v => Add(v)); }
             set { Add(value); }
-        }
-
-        public override int Count
-        {
-            get { return items.Count; }
         }
 
         public override void Add(JSONNode item)
@@ -437,7 +383,6 @@ namespace SimpleJSON
         public override string Value
         {
             get { return data; }
-            set { data = value ?? ""; }
         }
 
         internal override void Write(StringBuilder sb)
@@ -464,14 +409,6 @@ namespace SimpleJSON
                     return ((long)data).ToString(CultureInfo.InvariantCulture);
                 }
                 return data.ToString("R", CultureInfo.InvariantCulture);
-            }
-            set
-            {
-                double d;
-                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-                {
-                    data = d;
-                }
             }
         }
 
@@ -503,14 +440,6 @@ namespace SimpleJSON
         public override string Value
         {
             get { return data ? "true" : "false"; }
-            set
-            {
-                bool b;
-                if (bool.TryParse(value, out b))
-                {
-                    data = b;
-                }
-            }
         }
 
         public override bool AsBool
@@ -539,7 +468,7 @@ namespace SimpleJSON
 
     /// <summary>
     /// What a missing key or index reads as: equals null, reads as empty/zero/false, and on the first
-    /// store into it (or AsArray/AsObject) becomes a real container attached to its parent.
+    /// store into it (or AsArray) becomes a real container attached to its parent.
     /// </summary>
     internal class JSONLazyCreator : JSONNode
     {
@@ -577,7 +506,6 @@ namespace SimpleJSON
 
         public override JSONNode this[int index]
         {
-            get { return made != null ? made[index] : new JSONLazyCreator(v => Make<JSONArray>().Add(v)); }
             set { Make<JSONArray>()[index] = value; }
         }
 
@@ -594,16 +522,6 @@ namespace SimpleJSON
         public override JSONArray AsArray
         {
             get { return Make<JSONArray>(); }
-        }
-
-        public override JSONObject AsObject
-        {
-            get { return Make<JSONObject>(); }
-        }
-
-        public override int Count
-        {
-            get { return made != null ? made.Count : 0; }
         }
 
         internal override void Write(StringBuilder sb)

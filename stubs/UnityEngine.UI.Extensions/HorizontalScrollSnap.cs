@@ -14,11 +14,6 @@ namespace UnityEngine.UI.Extensions
 
         private int currentPage = -1;
 
-        public int CurrentPage
-        {
-            get { return currentPage < 0 ? StartingScreen : currentPage; }
-        }
-
         public int ScreenCount
         {
             get { return (Content != null ? Content : transform).childCount; }

@@ -1,10 +1,9 @@
 // Stand-in for Unity UI Extensions' UI_ScrollRectOcclusion: in the asset it hides scroll items out of view; nothing is
-// drawn here, so Init only marks it ready.
+// drawn here, so Init does nothing.
 namespace UnityEngine.UI.Extensions
 {
     public class UI_ScrollRectOcclusion : MonoBehaviour
     {
-        public bool initialized { get; private set; }
-        public void Init() { initialized = true; }
+        public void Init() { }
     }
 }

@@ -45,8 +45,7 @@ namespace UnityEngine.Purchasing
 
     public enum ProductType
     {
-        Consumable,
-        NonConsumable
+        Consumable
     }
 
     public enum PurchaseFailureReason
@@ -59,12 +58,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public readonly string id;
-        public readonly ProductType type;
 
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -116,7 +113,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.Add(new ProductDefinition(id, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -183,7 +180,7 @@ namespace UnityEngine.Purchasing
             Product product = productCollection.WithID(productId);
             if (product == null)
             {
-                product = new Product(new ProductDefinition(productId, ProductType.Consumable), "", false);
+                product = new Product(new ProductDefinition(productId), "", false);
             }
             StoreStandIn.Log("Purchase " + productId + (product.availableToPurchase ? " " + product.metadata.localizedPriceString : ""));
             if (purchasing)
