@@ -11,9 +11,9 @@ namespace UnityEngine.Purchasing
     // The store's side: the price list it answers with, and how it answers purchases.
     public static class StoreStandIn
     {
-        // Product id -> localized price text, as listed in the store. Products the game configures
-        // that are not listed here come back unavailable, with no price. The game's catalog as its
-        // store console lists it (prices in Toman, the default build's store).
+        // Product id -> localized price text, as the store answers it. Products the game configures
+        // that are not listed here come back unavailable, with no price. The prices are the stand-in's
+        // own (in Toman, the default build's store's currency), not taken from any store console.
         public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>
         {
             { "Package1", "9,000 Toman" },
@@ -45,8 +45,7 @@ namespace UnityEngine.Purchasing
 
     public enum ProductType
     {
-        Consumable,
-        NonConsumable
+        Consumable
     }
 
     public enum PurchaseFailureReason
@@ -59,12 +58,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public readonly string id;
-        public readonly ProductType type;
 
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -116,7 +113,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.Add(new ProductDefinition(id, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -183,7 +180,7 @@ namespace UnityEngine.Purchasing
             Product product = productCollection.WithID(productId);
             if (product == null)
             {
-                product = new Product(new ProductDefinition(productId, ProductType.Consumable), "", false);
+                product = new Product(new ProductDefinition(productId), "", false);
             }
             StoreStandIn.Log("Purchase " + productId + (product.availableToPurchase ? " " + product.metadata.localizedPriceString : ""));
             if (purchasing)
