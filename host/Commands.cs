@@ -134,8 +134,11 @@ public class Commands
         lines.Add("pop-ups: " + string.Join(", ", UIPopup.VisiblePopups.Select(p => p.PopupName)));
         // The board: the tower in each slot (FireSlot3 is fire/3), its race, type and merge level.
         foreach (UITower tower in UnityEngine.Object.FindObjectsOfType<UITower>())
-            if (GameCanvasUIManager.Instance != null && tower.transform.parent.parent is Transform area && (area == GameCanvasUIManager.Instance.mergeArea || area == GameCanvasUIManager.Instance.fireArea))
-                lines.Add("  " + tower.transform.parent.name + ": " + tower.towerRace + " " + tower.towerName + " merge level " + tower.MergeLevel);
+        {
+            Transform slot = tower.transform.parent;
+            if (slot.parent == GameCanvasUIManager.Instance.mergeArea || slot.parent == GameCanvasUIManager.Instance.fireArea)
+                lines.Add("  " + slot.name + ": " + tower.towerRace + " " + tower.towerName + " merge level " + tower.MergeLevel);
+        }
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
             if (!string.IsNullOrEmpty(t.text)) lines.Add("  " + t.name + ": " + t.text);
         foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
