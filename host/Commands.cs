@@ -136,7 +136,7 @@ public class Commands
         foreach (UITower tower in UnityEngine.Object.FindObjectsOfType<UITower>())
         {
             Transform slot = tower.transform.parent;
-            if (slot.parent == GameCanvasUIManager.Instance.mergeArea || slot.parent == GameCanvasUIManager.Instance.fireArea)
+            if (slot != null && (slot.parent == GameCanvasUIManager.Instance.mergeArea || slot.parent == GameCanvasUIManager.Instance.fireArea))
                 lines.Add("  " + slot.name + ": " + tower.towerRace + " " + tower.towerName + " merge level " + tower.MergeLevel);
         }
         foreach (TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
