@@ -273,8 +273,8 @@ public class CardPropertiesPopup : MonoBehaviour
 		speedUpdateAmount.text = ((nextValue > currentValue) ? ("+" + (nextValue - currentValue)) : "");
 		IncrementalTextAdd(previousValue, currentValue, speedProgressText);
 		// The bar is normalised between the level-1 value and the max-level value. Example: min 2,
-		// max 6, current 4 gives 0.5. If min equals max, the division is by zero.
-		IncrementalProgressAdd((float)(previousValue - minSpeed) / (float)(maxSpeed - minSpeed), (float)(currentValue - minSpeed) / (float)(maxSpeed - minSpeed), speedProgress);
+		// max 6, current 4 gives 0.5. If min equals max, the divisor is 1, so the bar is empty.
+		IncrementalProgressAdd((float)(previousValue - minSpeed) / (float)Mathf.Max(1, maxSpeed - minSpeed), (float)(currentValue - minSpeed) / (float)Mathf.Max(1, maxSpeed - minSpeed), speedProgress);
 	}
 
 	private void UpdateRangeUI()
@@ -286,7 +286,7 @@ public class CardPropertiesPopup : MonoBehaviour
 		int minRange = (int)TowerManager.Instance.GetRange(cardName, 1);
 		rangeUpdateAmount.text = ((nextValue > currentValue) ? ("+" + (nextValue - currentValue)) : "");
 		IncrementalTextAdd(previousValue, currentValue, rangeProgressText);
-		IncrementalProgressAdd((float)(previousValue - minRange) / (float)(maxRange - minRange), (float)(currentValue - minRange) / (float)(maxRange - minRange), rangeProgress);
+		IncrementalProgressAdd((float)(previousValue - minRange) / (float)Mathf.Max(1, maxRange - minRange), (float)(currentValue - minRange) / (float)Mathf.Max(1, maxRange - minRange), rangeProgress);
 	}
 
 	private void UpdateSlowStunUI()
@@ -305,7 +305,7 @@ public class CardPropertiesPopup : MonoBehaviour
 		minValue = (int)(minValue * 100f);
 		slowStunUpdateAmount.text = ((nextValue > currentValue) ? ("+" + (nextValue - currentValue)) : "");
 		IncrementalTextAdd(previousValue, currentValue, slowStunProgressText);
-		IncrementalProgressAdd((previousValue - minValue) / (maxValue - minValue), (currentValue - minValue) / (maxValue - minValue), slowStunProgress);
+		IncrementalProgressAdd((previousValue - minValue) / Mathf.Max(1f, maxValue - minValue), (currentValue - minValue) / Mathf.Max(1f, maxValue - minValue), slowStunProgress);
 	}
 
 	private void UpdateSplashRadiusUI()
@@ -324,7 +324,7 @@ public class CardPropertiesPopup : MonoBehaviour
 		minValue = (int)(minValue * 100f);
 		splashRadiusUpdateAmount.text = ((nextValue > currentValue) ? ("+" + (nextValue - currentValue)) : "");
 		IncrementalTextAdd(previousValue, currentValue, splashRadiusProgressText);
-		IncrementalProgressAdd((previousValue - minValue) / (maxValue - minValue), (currentValue - minValue) / (maxValue - minValue), splashRadiusProgress);
+		IncrementalProgressAdd((previousValue - minValue) / Mathf.Max(1f, maxValue - minValue), (currentValue - minValue) / Mathf.Max(1f, maxValue - minValue), splashRadiusProgress);
 	}
 
 	private void UpdatePowerUI()

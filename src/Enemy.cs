@@ -194,7 +194,12 @@ public class Enemy : MonoBehaviour, ITrap
     public void Poisoned(double damagePerInterval, int damageCount, float damageInterval, TowerManager.TowerRace race = TowerManager.TowerRace.Poison)
     {
         if (poisonCoroutine != null)
+        {
             StopCoroutine(poisonCoroutine);
+            // A stopped infection or poison never reaches its own cleanup.
+            Infected = false;
+            poisonParticle.Stop();
+        }
 
         poisonCoroutine = StartCoroutine(_Poisoned(damagePerInterval, damageCount, damageInterval, race));
     }
@@ -319,6 +324,9 @@ public class Enemy : MonoBehaviour, ITrap
     /// </summary>
     IEnumerator _Slow(float time, float speed, FreezeMode mode)
     {
+        // A replaced slow or stun never reaches its own cleanup.
+        iceImage.gameObject.SetActive(false);
+        slowParticle.Stop();
         switch (mode)
         {
             case FreezeMode.Stun:

@@ -23,6 +23,9 @@ public class EnemySpawner : MonoBehaviour
     public List<GameObject> spawnedEnemies;
 
     private Coroutine enemySpawnerCoroutine;
+    // True while a normal wave still has enemies to spawn, so killing those on the road does not
+    // pass the level.
+    private bool waveSpawning;
 
 
     private Dictionary<int, int> enemyCountExceptionDic;
@@ -152,6 +155,7 @@ public class EnemySpawner : MonoBehaviour
         double enemyHealth = ComputeHealth();
 
         int index = 1;
+        waveSpawning = true;
         // The post-decrement runs the body exactly enemyCount times. Clearing SpawnerRunning ends
         // the wave early, and enemies already spawned stay in place.
         while (enemyCount-- > 0 && SpawnerRunning)
@@ -178,6 +182,7 @@ public class EnemySpawner : MonoBehaviour
             enemy.ID = index++;
             spawnedEnemies.Add(enemy.gameObject);
         }
+        waveSpawning = false;
     }
 
 
@@ -372,8 +377,9 @@ public class EnemySpawner : MonoBehaviour
         Destroy(enemyObj.gameObject);
         AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.enemyKill);
 
-        // The count is checked after removal, and an empty list means the wave or boss is cleared.
-        if (spawnedEnemies.Count < 1)
+        // The count is checked after removal, and an empty list means the wave or boss is cleared
+        // once the wave has spawned all its enemies.
+        if (spawnedEnemies.Count < 1 && !waveSpawning)
         {
             GameManager.Instance.LevelPassed();
         }
@@ -385,6 +391,7 @@ public class EnemySpawner : MonoBehaviour
         // list and in the scene.
         if(enemySpawnerCoroutine!=null)
             StopCoroutine(enemySpawnerCoroutine);
+        waveSpawning = false;
     }
 
     public void Init()

@@ -1340,7 +1340,7 @@ public void PausePlay()
 
             action(true, www.downloadHandler.text);
         }
-
+        www.Dispose();
 
     }
 

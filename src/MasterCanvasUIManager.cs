@@ -135,6 +135,7 @@ public class MasterCanvasUIManager : MonoBehaviour
     
     
     private List<CollectableMove> collectableList;
+    private Coroutine currencyEffectCoroutine;
 
     void Awake()
     {
@@ -230,7 +231,10 @@ public class MasterCanvasUIManager : MonoBehaviour
                 break;
         }
 
-        StartCoroutine(_SpawnCurrencyEffect(parent, startPosition, targetPosition,
+        // The last burst's coroutine is stopped too, so it does not go on filling the shared list.
+        if (currencyEffectCoroutine != null)
+            StopCoroutine(currencyEffectCoroutine);
+        currencyEffectCoroutine = StartCoroutine(_SpawnCurrencyEffect(parent, startPosition, targetPosition,
             pickupPrefab));
     }
 

@@ -49,11 +49,10 @@ public class PoisonTower1 : TowerGeneral, ITower
         return RangeList[UpgradeLevel];
     }
 
-    /// <summary>
-    /// No null check, unlike the other single-target towers.
-    /// </summary>
     public void Hit(Enemy enemy)
     {
-        enemy.Poisoned(damageOverTime, DamageCount, DamageIntervalSec, TowerManager.TowerRace.Poison);
+        // Skips destroyed enemies, like the other towers.
+        if (enemy)
+            enemy.Poisoned(damageOverTime, DamageCount, DamageIntervalSec, TowerManager.TowerRace.Poison);
     }
 }

@@ -159,6 +159,8 @@ public class CardTests : Play
         Assert.Equal(((int)TowerManager.Instance.GetImpactDamage(Name.SingleTargetTower1, 1)).ToString(), stats.impactDamageProgressText.text);
         Assert.Equal(((int)TowerManager.Instance.GetRange(Name.SingleTargetTower1, 1)).ToString(), stats.rangeProgressText.text);
         Assert.Equal(GameManager.Instance.NumberToDisplayText(TowerManager.Instance.GetPower(Name.SingleTargetTower1)), stats.powerText.text);
+        // A stat equal at every level (no stun here) gives an empty bar, not a division by zero.
+        Assert.Equal(0f, stats.slowStunProgress.fillAmount);
 
         GameManager.Instance.AddCoin(199, "Test", "Test");
         State(Name.SingleTargetTower1).gainedCards = 3;

@@ -36,6 +36,17 @@ public class TowerTests : Play
     }
 
     [Fact]
+    public void KillingTheEnemiesOnTheRoadBeforeTheWaveHasSpawnedDoesNotPassTheLevel()
+    {
+        StartArea();
+        FirstEnemy().Damage(1e9, TowerManager.TowerRace.SingleTarget);
+        Run(1);
+        Assert.False(GameManager.Instance.LevelEnded);
+        Assert.NotEmpty(EnemySpawner.Instance.spawnedEnemies);
+        Assert.Equal(1, GameManager.Instance.CurrentLevelNumber);
+    }
+
+    [Fact]
     public void EqualTowersMergeOthersSwapAndTheTrashDeletes()
     {
         StartAreaAt(5);
@@ -89,6 +100,8 @@ public class TowerTests : Play
         RunUntil(() => EnemySpawner.Instance.spawnedEnemies.Count > 0);
         Assert.Equal(GameManager.LevelType.Boss, FirstEnemy().enemyType);
         Assert.False(GameManager.Instance.BossLevelFailed);
+        // A boss's health is that of the level asked for.
+        Assert.True(EnemySpawner.Instance.GetBossHealth(8) > EnemySpawner.Instance.GetBossHealth(4));
     }
 
     [Fact]
