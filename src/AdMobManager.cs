@@ -227,9 +227,8 @@ public class AdMobManager : MonoBehaviour
         if (interstitialVideo != null && interstitialVideo.IsLoaded())
         {
             interstitialVideo.Show();
-            // The interstitial is single-use and destroyed right after Show; the close handler
-            // then requests the next one.
-            interstitialVideo.Destroy();
+            // The interstitial is single-use; the close handler destroys it and then requests the
+            // next one.
             interstitialVideo = null;
             AppsFlyerManager.NewInterstitialAdStartEvent();
             return true;
@@ -258,15 +257,12 @@ public class AdMobManager : MonoBehaviour
                 rewardedAd[i] = CreateAndLoadRewardedAd();
     }
 
-    /// <summary>
-    /// No OnAdFailedToLoad handler is attached here, so the rewarded retry logic in
-    /// HandleRewardAdFailedToLoad is not reached from these ads.
-    /// </summary>
     private RewardedAd CreateAndLoadRewardedAd()
     {
         RewardedAd retVal = new RewardedAd(GetAdUnitId(AdTypeEnum.RewardedVideo));
 
         retVal.OnAdLoaded += HandleRewardAdLoaded;
+        retVal.OnAdFailedToLoad += HandleRewardAdFailedToLoad;
         retVal.OnAdOpening += HandleRewardAdoOpened;
         retVal.OnAdFailedToShow += HandleRewardedAdFailedToShow;
         retVal.OnUserEarnedReward += HandleRewardAdRewarded;
@@ -282,6 +278,7 @@ public class AdMobManager : MonoBehaviour
 
     private void _RequestInterstitialVideo()
     {
+        interstitialVideo?.Destroy();
         interstitialVideo = new InterstitialAd(GetAdUnitId(AdTypeEnum.Interstitial));
         interstitialVideo.OnAdLoaded += HandleInterstitialVideoLoaded;
         interstitialVideo.OnAdFailedToLoad += HandleInterstitialVideoFailedToLoad;
@@ -321,13 +318,16 @@ public class AdMobManager : MonoBehaviour
         print("Failed to load interstitial video.");
         // Automatic retries stop after five consecutive failures; a successful load resets the
         // counter to zero.
-        if (interstitialVideoFailCounter < 5)
+        MobileAdsEventExecutor.ExecuteInUpdate(() =>
         {
-            print("Request new Interstitial video.");
-            interstitialVideoFailCounter++;
-            interstitialAdRequestTimer = 0;
-            RequestAd(AdTypeEnum.Interstitial);
-        }
+            if (interstitialVideoFailCounter < 5)
+            {
+                print("Request new Interstitial video.");
+                interstitialVideoFailCounter++;
+                interstitialAdRequestTimer = 0;
+                RequestAd(AdTypeEnum.Interstitial);
+            }
+        });
     }
 
     public void HandleInterstitialVideoOpened(object sender, EventArgs args)
@@ -340,7 +340,11 @@ public class AdMobManager : MonoBehaviour
 
     public void HandleInterstitialVideoClosed(object sender, EventArgs args)
     {
-        RequestAd(AdTypeEnum.Interstitial);
+        MobileAdsEventExecutor.ExecuteInUpdate(() =>
+        {
+            ((InterstitialAd)sender).Destroy();
+            RequestAd(AdTypeEnum.Interstitial);
+        });
     }
 
     public void HandleInterstitialVideoLeftApplication(object sender, EventArgs args)
@@ -365,16 +369,16 @@ public class AdMobManager : MonoBehaviour
     public void HandleRewardAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         print("Failed to load Rewarded video.");
-        if (rewardedAdFailCounter < 5)
-        {
-            print("Request new ad.");
-            rewardedAdRequestTimer = 0;
-            rewardedAdFailCounter++;
-            RequestAd(AdTypeEnum.RewardedVideo);
-        }
         // The failure is reported to the game even when a retry has just been started.
         MobileAdsEventExecutor.ExecuteInUpdate(() =>
         {
+            if (rewardedAdFailCounter < 5)
+            {
+                print("Request new ad.");
+                rewardedAdRequestTimer = 0;
+                rewardedAdFailCounter++;
+                RequestAd(AdTypeEnum.RewardedVideo);
+            }
             OnRewardedAdFailedToLoad?.Invoke(args.Message, rewardedVideoCached);
         });
     }

@@ -99,6 +99,11 @@ public class AppodealManager : MonoBehaviour, IRewardedVideoAdListener
     public void onRewardedVideoClosed(bool finished)
     {
         print("Appodeal: Video closed");
+        if (!finished)
+            UnityMainThreadDispatcher.Instance().Enqueue(() =>
+            {
+                OnRewardedAdNotCompleted?.Invoke();
+            });
     }
 
     public void onRewardedVideoFinished(double amount, string name)

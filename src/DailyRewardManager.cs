@@ -184,6 +184,7 @@ public class DailyRewardManager : MonoBehaviour
         {
             action(false, "");
         }
+        www.Dispose();
     }
     IEnumerator _OpenRewardPopup()
     {

@@ -61,7 +61,7 @@ public class DailyRewardPopup : MonoBehaviour
 			// The checks run in this order. The day just claimed today takes priority, then
 			// earlier days count as claimed, then later days are locked, and finally the current
 			// unclaimed day is claimable.
-			if (rewardItem.day == DailyRewardManager.instance.nextAvailableRewardDay - 1 && DailyRewardManager.instance.todayRewardClaimed)
+			if (rewardItem.day == PlayerPrefsManager.Instance.LastDailyRewardClaimDay && DailyRewardManager.instance.todayRewardClaimed)
 			{
 				rewardItem.GetComponent<DailyRewardItem>().UpdateUI(DailyRewardItem.State.RewardReceivedToday);
 			}

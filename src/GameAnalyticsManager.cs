@@ -12,6 +12,11 @@ public class GameAnalyticsManager : MonoBehaviour
         GameAnalytics.OnRemoteConfigsUpdatedEvent += RemoteConfigUpdated;
     }
 
+    void OnDestroy()
+    {
+        GameAnalytics.OnRemoteConfigsUpdatedEvent -= RemoteConfigUpdated;
+    }
+
     void MakeSingleton()
     {
         if (Instance == null)

@@ -23,7 +23,7 @@ public class IntegrationDailyRewards : MonoBehaviour
 
         int reward = PlayerPrefs.GetInt("MY_REWARD_KEY",0);
         
-        PlayerPrefs.SetInt("MY_REWARD_KEY", reward);
+        PlayerPrefs.SetInt("MY_REWARD_KEY", reward + rewardDay.reward);
         PlayerPrefs.Save();
     }
 }

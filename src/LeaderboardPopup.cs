@@ -77,8 +77,8 @@ public class LeaderboardPopup : MonoBehaviour
         var containCurrentUser = false;
         var containCUrrentUserInGlobal = false;
 
-        // Rows are created before the metadata is parsed, so a parse failure returns with a row
-        // left uninitialised and stops building both lists.
+        // Rows are created before the metadata is parsed; metadata that does not parse is read as
+        // empty, so the row takes the fallbacks below.
         foreach (IApiLeaderboardRecord leaderboard in currentAreaLeaderboard.Records)
         {
             LeaderboardRow instance;
@@ -100,13 +100,13 @@ public class LeaderboardPopup : MonoBehaviour
             catch (Exception)
             {
                 Debug.LogError("Tobin: Exception on parsing json");
-                return;
+                jsonConfig = new JSONObject();
             }
 
             if (jsonConfig == null)
             {
                 Debug.LogError("Tobin: config is Null");
-                return;
+                jsonConfig = new JSONObject();
             }
 
             int towersPower = 0;
@@ -156,13 +156,13 @@ public class LeaderboardPopup : MonoBehaviour
             catch (Exception)
             {
                 Debug.Log("Tobin: Exception on parsing json");
-                return;
+                jsonConfig = new JSONObject();
             }
 
             if (jsonConfig == null)
             {
                 Debug.Log("Tobin: config is Null");
-                return;
+                jsonConfig = new JSONObject();
             }
 
             int towersPower = 0;

@@ -80,6 +80,7 @@ public class LoaderManager : MonoBehaviour
         {
             action(false, "");
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -246,8 +246,7 @@ public class ShopManager : MonoBehaviour
     IEnumerator CheckInternetConnection(Action<bool> action)
     {
         UnityEngine.Networking.UnityWebRequest www = new UnityEngine.Networking.UnityWebRequest("http://google.com");
-        // Yields the request object without sending it.
-        yield return www;
+        yield return www.SendWebRequest();
         if (www.error != null)
         {
 
@@ -258,6 +257,7 @@ public class ShopManager : MonoBehaviour
 
             action(true);
         }
+        www.Dispose();
     }
 
     public void PurchasePackage1()

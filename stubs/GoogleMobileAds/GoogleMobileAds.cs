@@ -164,6 +164,10 @@ namespace GoogleMobileAds.Api
     public class RewardedAd
     {
         public event EventHandler<EventArgs> OnAdLoaded;
+#pragma warning disable 0067
+        // Every load is filled, so this is never raised.
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+#pragma warning restore 0067
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<AdErrorEventArgs> OnAdFailedToShow;
         public event EventHandler<Reward> OnUserEarnedReward;

@@ -84,6 +84,9 @@ public class OnlineTests : Play, IDisposable
         RunUntil(() => Shows("ClaimedDailyRewardPopup"));
         Commands.Tap("ClaimedDailyRewardPopup", 0);
         Assert.Equal(coins + 100, GameManager.Instance.CoinAmount);
+        // The daily rewards asset's claim adds the day's prize to its stored reward.
+        Commands.Call("DailyRewards.ClaimPrize", "4");
+        Assert.Equal(300, PlayerPrefs.GetInt("MY_REWARD_KEY"));
 
         // Again the same day: the pop-up offers only "received".
         Commands.Call("UIManager.OpenDailyRewardPanel");
