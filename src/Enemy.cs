@@ -116,8 +116,8 @@ public class Enemy : MonoBehaviour, ITrap
 
         // Resistance keeps 75% and a shield keeps 20%; both together give 15%, e.g. 100 damage
         // becomes 15.
-        var result = damageValue * (isResistentEnemy ? 0.75f : 1) * (isShielded ? 0.2f : 1);
-        health -= result;
+        var damage = damageValue * (isResistentEnemy ? 0.75f : 1) * (isShielded ? 0.2f : 1);
+        health -= damage;
         healthBar.fillAmount = (float) (health / originalHealth);
         healthBar.color = GetFillColor(healthBar.fillAmount);
 
@@ -137,38 +137,38 @@ public class Enemy : MonoBehaviour, ITrap
                     singleParticle.Play();
                 // Reduced hits use the shield popup style; the colour still shows the tower race.
                 if (isResistentEnemy || isShielded)
-                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.21f, 0.54f, 0.0f), UIHelper.PopupMode.MoveUp);
                 else 
-                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.21f, 0.54f, 0.0f), UIHelper.PopupMode.MoveUp);
                 break;
             case TowerManager.TowerRace.Poison:
                 if (isResistentEnemy || isShielded)
-                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.95f, 0.42f, 0), UIHelper.PopupMode.MoveUp);
                 else 
-                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.95f, 0.42f, 0), UIHelper.PopupMode.MoveUp);
                 break;
             case TowerManager.TowerRace.Freeze:
                 if (isResistentEnemy || isShielded)
-                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, Color.blue, UIHelper.PopupMode.MoveUp);
                 else 
-                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, Color.blue, UIHelper.PopupMode.MoveUp);
                 break;
             case TowerManager.TowerRace.Splash:
                 if (isResistentEnemy || isShielded)
-                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupShieldText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.55f, 0.21f, 0), UIHelper.PopupMode.MoveUp);
                 else 
-                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(result),
+                    UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(damage),
                         popupPos, new Color(0.55f, 0.21f, 0), UIHelper.PopupMode.MoveUp);
                 break;
             case TowerManager.TowerRace.Break:
-                UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(result),
+                UIHelper.PopupText(GameManager.Instance.NumberToDisplayText(damage),
                     popupPos, new Color(0.65f, 0.7f, 0.64f), UIHelper.PopupMode.MoveUp);
                 break;
         }
@@ -275,11 +275,11 @@ public class Enemy : MonoBehaviour, ITrap
     public void CreateInfectSplash()
     {
 
-        var go = Instantiate(Resources.Load<TrapCollider>("Prefabs/Towers/Projectiles/TrapCollider"), transform.position, Quaternion.identity);
-        go.trap = this;
-        go.destroyDelay = 0.1f;
-        go.SetTrapSize(infectSplashRadius);
-        go.Activate();
+        var splashCollider = Instantiate(Resources.Load<TrapCollider>("Prefabs/Towers/Projectiles/TrapCollider"), transform.position, Quaternion.identity);
+        splashCollider.trap = this;
+        splashCollider.destroyDelay = 0.1f;
+        splashCollider.SetTrapSize(infectSplashRadius);
+        splashCollider.Activate();
     }
 
     public void TrapHit(Enemy enemy)

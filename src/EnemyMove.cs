@@ -48,7 +48,7 @@ public class EnemyMove : MonoBehaviour
         if (isPaused || GameManager.Instance.IsPlayPaused)
             return;
 
-        FixedUpdatePosition2();
+        FixedUpdatePosition();
     }
 
     void InitStartPosition()
@@ -86,7 +86,7 @@ public class EnemyMove : MonoBehaviour
     }
 
 
-    void FixedUpdatePosition2()
+    void FixedUpdatePosition()
     {
         // if we are really close to target position, grab the next one
         if (Vector3.Distance(transform.position, targetPosition) < 0.05f && roadIndex < EnemySpawner.Instance.Road.childCount)

@@ -34,7 +34,7 @@ public class EnemySpawner : MonoBehaviour
     private bool isSpawning;
     public bool SpawnerRunning { get; set; }
     
-    private float flowGrothFactor;
+    private float inverseGrowthFactor;
     private float initEnemyHealth;
     private float growthFactor;
     private int dPG;
@@ -93,7 +93,7 @@ public class EnemySpawner : MonoBehaviour
         growthFactor = PlayerPrefsManager.Instance.GrowthFactor;
         // The division is in float, so a stored growth factor of 0 gives infinity, not an
         // exception.
-        flowGrothFactor = 1 / growthFactor;
+        inverseGrowthFactor = 1 / growthFactor;
         initEnemyHealth = PlayerPrefsManager.Instance.InitialEnemyHealth;
         dPG = PlayerPrefsManager.Instance.DPG;
     }
@@ -359,7 +359,7 @@ public class EnemySpawner : MonoBehaviour
             return;
         // At level 525 kills are ignored entirely. There is no reward, no removal, no sound and no
         // level pass from here.
-        if (GameManager.Instance.CurrentLevelNumber == 525)
+        if (GameManager.Instance.CurrentLevelNumber == PlayerPrefsManager.LastLevelNumber)
             return;
         if (GameManager.Instance.CurrentLevelType == GameManager.LevelType.Normal)
         {

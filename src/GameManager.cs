@@ -83,12 +83,12 @@ public class GameManager : MonoBehaviour
         {
             currentLevelNumber = value;
             PlayerPrefsManager.Instance.CurrentLevel = value;
-            int tempRound = value;
+            int levelInArea = value;
             sumOfPreviousAreaLevels = 0;
-            for (int i = 1; tempRound > numberOfLevelsInArea[i]; tempRound -= numberOfLevelsInArea[i], i++) {
+            for (int i = 1; levelInArea > numberOfLevelsInArea[i]; levelInArea -= numberOfLevelsInArea[i], i++) {
                 sumOfPreviousAreaLevels += numberOfLevelsInArea[i];
             }
-            CurrentLevelNumberInArea = tempRound;
+            CurrentLevelNumberInArea = levelInArea;
             CalculateAreaNumber();
         }
     }
@@ -395,7 +395,7 @@ public class GameManager : MonoBehaviour
     {
         get
         {
-            if (CurrentLevelNumberInArea % 4 == 0 || CurrentLevelNumber == LastTotalLevelNumber)
+            if (CurrentLevelNumberInArea % PlayerPrefsManager.BossLevelMultiple == 0 || CurrentLevelNumber == LastTotalLevelNumber)
                 return LevelType.Boss;
             else
                 return LevelType.Normal;
@@ -408,7 +408,7 @@ public class GameManager : MonoBehaviour
     {
         get
         {
-            if ((CurrentLevelNumberInArea+1) % 4 == 0 || (CurrentLevelNumber+1) == LastTotalLevelNumber)
+            if ((CurrentLevelNumberInArea+1) % PlayerPrefsManager.BossLevelMultiple == 0 || (CurrentLevelNumber+1) == LastTotalLevelNumber)
                 return LevelType.Boss;
             else
                 return LevelType.Normal;

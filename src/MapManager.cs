@@ -21,10 +21,10 @@ public class MapManager : MonoBehaviour
 
 
         hScroll.StartingScreen = (currentArea - 1);
-        for (int a = currentArea; a < areasImageList.Length; a++)
+        for (int areaIndex = currentArea; areaIndex < areasImageList.Length; areaIndex++)
         {
-            areasImageList[a].color = new Color(0.75f, 0.75f, 0.75f, 0.65f);
-            Instantiate(lockImage, areasImageList[a].transform.transform, false);
+            areasImageList[areaIndex].color = new Color(0.75f, 0.75f, 0.75f, 0.65f);
+            Instantiate(lockImage, areasImageList[areaIndex].transform.transform, false);
         }
 
         progressImage.fillAmount = (float)PlayerPrefsManager.Instance.CurrentLevelInArea /

@@ -45,29 +45,29 @@ public class PlayerGameplayData
         JSONObject jsonObject = new JSONObject();
         // SimpleJSON creates a missing key on access. An index past the end appends, so array
         // slots line up with enum values only if keys arrive in order from 0.
-        JSONArray arr1 = jsonObject["CardState"].AsArray;
+        JSONArray cardStateArray = jsonObject["CardState"].AsArray;
         foreach (KeyValuePair<Card.CardName, CardState> kvp in CardsState)
         {
-            arr1[(int)kvp.Key] = kvp.Value.Serialize();
+            cardStateArray[(int)kvp.Key] = kvp.Value.Serialize();
         }
 
-        JSONArray arr2 = jsonObject["ActiveTowers"].AsArray;
+        JSONArray activeTowersArray = jsonObject["ActiveTowers"].AsArray;
         foreach (KeyValuePair<TowerManager.TowerRace, TowerManager.TowerType> kvp in ActiveTowers)
         {
-            arr2[(int)kvp.Key] = (int)kvp.Value;
+            activeTowersArray[(int)kvp.Key] = (int)kvp.Value;
         }
 
-        JSONArray arr3 = jsonObject["TowerMergePositions"].AsArray;
+        JSONArray towerMergePositionsArray = jsonObject["TowerMergePositions"].AsArray;
         foreach (KeyValuePair<int, TowerManager.TowerPositionState> kvp in TowerMergePositions)
         {
             // Position keys are used directly as array indexes, under the same append rule.
-            arr3[kvp.Key] = kvp.Value.Serialize();
+            towerMergePositionsArray[kvp.Key] = kvp.Value.Serialize();
         }
 
-        JSONArray arr4 = jsonObject["TowerFirePositions"].AsArray;
+        JSONArray towerFirePositionsArray = jsonObject["TowerFirePositions"].AsArray;
         foreach (KeyValuePair<int, TowerManager.TowerPositionState> kvp in TowerFirePositions)
         {
-            arr4[kvp.Key] = kvp.Value.Serialize();
+            towerFirePositionsArray[kvp.Key] = kvp.Value.Serialize();
         }
 
         // Scalar counters are stored as plain JSON numbers beside the arrays.

@@ -106,17 +106,17 @@ public class PlayerPrefsManager : MonoBehaviour
     {
         get
         {
-            int tmp = CurrentLevel;
-            int areaCounter = 0;
-            // The loop stops as soon as the remainder fits in area i, so tmp is always between 1
-            // and that area's size for a positive level.
-            for (int i = 1; tmp > numberOfLevelsInArea[i]; i++)
+            int levelInArea = CurrentLevel;
+            int sumOfPreviousAreaLevels = 0;
+            // The loop stops as soon as the remainder fits in area i, so levelInArea is always between
+            // 1 and that area's size for a positive level.
+            for (int i = 1; levelInArea > numberOfLevelsInArea[i]; i++)
             {
-                tmp -= numberOfLevelsInArea[i];
-                areaCounter += numberOfLevelsInArea[i];
+                levelInArea -= numberOfLevelsInArea[i];
+                sumOfPreviousAreaLevels += numberOfLevelsInArea[i];
             }
-            Debug.Log("CurrentLevelInArea:::: " + tmp.ToString());
-            return tmp;
+            Debug.Log("CurrentLevelInArea:::: " + levelInArea.ToString());
+            return levelInArea;
         }
     }
 
