@@ -632,15 +632,15 @@ public class Card : MonoBehaviour
     /// </summary>
     public int GetRemainingRequiredCardsToMax()
     {
-        var result = CardManager.Instance.upgradeRequiredCards[cardType];
+        var requiredCardsPerLevel = CardManager.Instance.upgradeRequiredCards[cardType];
 
-        int val = 0;
-        for (int i = CardManager.Instance.GetCardUpgradeLevel(cardName) + 1; i < result.Count; i++)
+        int remainingRequiredCards = 0;
+        for (int i = CardManager.Instance.GetCardUpgradeLevel(cardName) + 1; i < requiredCardsPerLevel.Count; i++)
         {
-            val += result[i];
+            remainingRequiredCards += requiredCardsPerLevel[i];
         }
 
-        return val;
+        return remainingRequiredCards;
     }
 
     private Color GetCardTextColor()

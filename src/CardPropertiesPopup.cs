@@ -122,27 +122,27 @@ public class CardPropertiesPopup : MonoBehaviour
 		{
 			if (TowerManager.Instance.GetImpactDamage(cardName, i) > TowerManager.Instance.GetImpactDamage(cardName, i - 1))
 			{
-				impactDamageFillAmount += 1f / (float)maxUpgradeLevel;
+				impactDamageFillAmount += 1f / maxUpgradeLevel;
 			}
 			if (TowerManager.Instance.GetDamageOverTime(cardName, i) > TowerManager.Instance.GetDamageOverTime(cardName, i - 1))
 			{
-				damageOverTimeFillAmount += 1f / (float)maxUpgradeLevel;
+				damageOverTimeFillAmount += 1f / maxUpgradeLevel;
 			}
 			if (TowerManager.Instance.GetFireInterval(cardName, i) > TowerManager.Instance.GetFireInterval(cardName, i - 1))
 			{
-				fireIntervalFillAmount += 1f / (float)maxUpgradeLevel;
+				fireIntervalFillAmount += 1f / maxUpgradeLevel;
 			}
 			if (TowerManager.Instance.GetRange(cardName, i) > TowerManager.Instance.GetRange(cardName, i - 1))
 			{
-				rangeFillAmount += 1f / (float)maxUpgradeLevel;
+				rangeFillAmount += 1f / maxUpgradeLevel;
 			}
 			if (TowerManager.Instance.GetStunTime(cardName, i) > TowerManager.Instance.GetStunTime(cardName, i - 1))
 			{
-				slowStunFillAmount += 1f / (float)maxUpgradeLevel;
+				slowStunFillAmount += 1f / maxUpgradeLevel;
 			}
 			if (TowerManager.Instance.GetSplashRadius(cardName, i) > TowerManager.Instance.GetSplashRadius(cardName, i - 1))
 			{
-				splashRadiusFillAmount += 1f / (float)maxUpgradeLevel;
+				splashRadiusFillAmount += 1f / maxUpgradeLevel;
 			}
 		}
 		// Only impact damage and damage over time use the stepped fill here. Speed, range,
@@ -274,7 +274,7 @@ public class CardPropertiesPopup : MonoBehaviour
 		IncrementalTextAdd(previousValue, currentValue, speedProgressText);
 		// The bar is normalised between the level-1 value and the max-level value. Example: min 2,
 		// max 6, current 4 gives 0.5. If min equals max, the divisor is 1, so the bar is empty.
-		IncrementalProgressAdd((float)(previousValue - minSpeed) / (float)Mathf.Max(1, maxSpeed - minSpeed), (float)(currentValue - minSpeed) / (float)Mathf.Max(1, maxSpeed - minSpeed), speedProgress);
+		IncrementalProgressAdd((float)(previousValue - minSpeed) / Mathf.Max(1, maxSpeed - minSpeed), (float)(currentValue - minSpeed) / Mathf.Max(1, maxSpeed - minSpeed), speedProgress);
 	}
 
 	private void UpdateRangeUI()
@@ -286,7 +286,7 @@ public class CardPropertiesPopup : MonoBehaviour
 		int minRange = (int)TowerManager.Instance.GetRange(cardName, 1);
 		rangeUpdateAmount.text = ((nextValue > currentValue) ? ("+" + (nextValue - currentValue)) : "");
 		IncrementalTextAdd(previousValue, currentValue, rangeProgressText);
-		IncrementalProgressAdd((float)(previousValue - minRange) / (float)Mathf.Max(1, maxRange - minRange), (float)(currentValue - minRange) / (float)Mathf.Max(1, maxRange - minRange), rangeProgress);
+		IncrementalProgressAdd((float)(previousValue - minRange) / Mathf.Max(1, maxRange - minRange), (float)(currentValue - minRange) / Mathf.Max(1, maxRange - minRange), rangeProgress);
 	}
 
 	private void UpdateSlowStunUI()
@@ -415,7 +415,7 @@ public class CardPropertiesPopup : MonoBehaviour
 	private IEnumerator _IncrementalProgressAdd(Image progressImage)
 	{
 		WaitForSeconds wfs = new WaitForSeconds(0.05f);
-		float inc = 1f / (float)maxUpgradeLevel / 20f;
+		float inc = 1f / maxUpgradeLevel / 20f;
 		for (int i = 0; i < 20; i++)
 		{
 			progressImage.fillAmount += inc;

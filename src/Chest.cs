@@ -355,13 +355,13 @@ public class Chest
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
         // The upper bound is exclusive, so the coin amount is 800–1099.
-        int number = Random.Range(800,1100);
-        chestCards[prefabRareCoin] = number;
+        int coinAmount = Random.Range(800,1100);
+        chestCards[prefabRareCoin] = coinAmount;
 
         GameManager.Instance.AddEnergy(GameManager.Instance.EnergyCardAmount, "Chest", "BossChest1");
         CardManager.Instance.AllCardsState[prefabSingleTargetTower.GetComponent<Card>().cardName].gainedCards += 2;
         CardManager.Instance.AllCardsState[prefabPoisonTower.GetComponent<Card>().cardName].gainedCards += 1;
-        GameManager.Instance.AddCoin(number, "Chest", "BossChest1");
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "BossChest1");
 
 
         orderdCards = chestCards.OrderBy(x => x.Key.GetComponent<Card>().cardRarity);
@@ -381,12 +381,12 @@ public class Chest
 
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
-        int number = Random.Range(800,1200);
-        chestCards[prefabRareCoin] = number;
+        int coinAmount = Random.Range(800,1200);
+        chestCards[prefabRareCoin] = coinAmount;
 
         CardManager.Instance.AllCardsState[prefabTowerSpawn.GetComponent<Card>().cardName].gainedCards += 1;
         CardManager.Instance.AllCardsState[prefabFreezTower.GetComponent<Card>().cardName].gainedCards += 1;
-        GameManager.Instance.AddCoin(number, "Chest", "BossChest2");
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "BossChest2");
 
         ExtractCards(5);
     }
@@ -403,14 +403,14 @@ public class Chest
 
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
-        int number = Random.Range(200,250);
-        chestCards[prefabRareCoin] = number;
+        int coinAmount = Random.Range(200,250);
+        chestCards[prefabRareCoin] = coinAmount;
 
         CardManager.Instance.AllCardsState[prefabEpicFreezTower.GetComponent<Card>().cardName].gainedCards += 1;
         // This grants 10 gems, matching the two Gem5 cards shown. The analytics label comes from
         // chestType rather than the chest name.
         GameManager.Instance.AddGem(10, "Chest", chestType.ToString());
-        GameManager.Instance.AddCoin(number, "Chest", "BossChest3");
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "BossChest3");
 
         ExtractCards(5);
     }
@@ -438,12 +438,12 @@ public class Chest
 
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
-        int number = Random.Range(200,250);
-        chestCards[prefabRareCoin] = number;
+        int coinAmount = Random.Range(200,250);
+        chestCards[prefabRareCoin] = coinAmount;
 
         CardManager.Instance.AllCardsState[prefabEpicSingleTargetTower.GetComponent<Card>().cardName].gainedCards += 1;
         GameManager.Instance.AddGem(10, "Chest", chestType.ToString());
-        GameManager.Instance.AddCoin(number, "Chest", "BossChest5");
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "BossChest5");
 
         ExtractCards(5);
     }
@@ -456,18 +456,18 @@ public class Chest
     {
         CardManager cardManager = CardManager.Instance;
 
-        List<Card.CardName> initLockedTowerSpotsCards = new List<Card.CardName>();
-        initLockedTowerSpotsCards.Add(Card.CardName.BreakTower1);
-        initLockedTowerSpotsCards.Add(Card.CardName.BreakTower2);
-        initLockedTowerSpotsCards.Add(Card.CardName.BreakTower3);
-        initLockedTowerSpotsCards.Add(Card.CardName.BreakTower4);
-        cardManager.ActivateCard(initLockedTowerSpotsCards);
+        List<Card.CardName> breakTowerCards = new List<Card.CardName>();
+        breakTowerCards.Add(Card.CardName.BreakTower1);
+        breakTowerCards.Add(Card.CardName.BreakTower2);
+        breakTowerCards.Add(Card.CardName.BreakTower3);
+        breakTowerCards.Add(Card.CardName.BreakTower4);
+        cardManager.ActivateCard(breakTowerCards);
 
-        GameObject prefabEpicCommonBreakTower1 = (GameObject)Resources.Load("Prefabs/Cards/Common/BreakTower1");
-        prefabEpicCommonBreakTower1.GetComponent<Card>().prefabPath = "Prefabs/Cards/Common/BreakTower1";
-        chestCards[prefabEpicCommonBreakTower1] = 1;
+        GameObject prefabCommonBreakTower1 = (GameObject)Resources.Load("Prefabs/Cards/Common/BreakTower1");
+        prefabCommonBreakTower1.GetComponent<Card>().prefabPath = "Prefabs/Cards/Common/BreakTower1";
+        chestCards[prefabCommonBreakTower1] = 1;
 
-        CardManager.Instance.AllCardsState[prefabEpicCommonBreakTower1.GetComponent<Card>().cardName].gainedCards += 1;
+        CardManager.Instance.AllCardsState[prefabCommonBreakTower1.GetComponent<Card>().cardName].gainedCards += 1;
         ExtractCards(8);
     }
 
@@ -556,9 +556,9 @@ public class Chest
         chestCards[prefabBreakTower4] = 10000;
         CardManager.Instance.AllCardsState[prefabBreakTower4.GetComponent<Card>().cardName].gainedCards += 10000;
 
-        GameObject prefabEpicCoin = (GameObject)Resources.Load("Prefabs/Cards/Epic/Gem50");
-        prefabEpicCoin.GetComponent<Card>().prefabPath = "Prefabs/Cards/Epic/Gem50";
-        chestCards[prefabEpicCoin] = epicMaxCoin;
+        GameObject prefabGem50 = (GameObject)Resources.Load("Prefabs/Cards/Epic/Gem50");
+        prefabGem50.GetComponent<Card>().prefabPath = "Prefabs/Cards/Epic/Gem50";
+        chestCards[prefabGem50] = epicMaxCoin;
 
         GameManager.Instance.AddGem(100000, "Chest", chestType.ToString());
 
@@ -573,9 +573,9 @@ public class Chest
     {
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
-        int number = Random.Range(200,250);
-        chestCards[prefabRareCoin] = number;
-        GameManager.Instance.AddCoin(number, "Chest", "BossChest");
+        int coinAmount = Random.Range(200,250);
+        chestCards[prefabRareCoin] = coinAmount;
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "BossChest");
 
         ExtractCards(5);
     }
@@ -587,10 +587,10 @@ public class Chest
     {
         GameObject prefabRareCoin = (GameObject)Resources.Load(rareCoinPrefabPath);
         prefabRareCoin.GetComponent<Card>().prefabPath = rareCoinPrefabPath;
-        int number = Random.Range(150,200);
-        chestCards[prefabRareCoin] = number;
+        int coinAmount = Random.Range(150,200);
+        chestCards[prefabRareCoin] = coinAmount;
 
-        GameManager.Instance.AddCoin(number, "Chest", "FreeChest");
+        GameManager.Instance.AddCoin(coinAmount, "Chest", "FreeChest");
 
         ExtractCards(4);
     }

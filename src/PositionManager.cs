@@ -119,37 +119,37 @@ public class PositionManager : MonoBehaviour
         // The slot image and the drop target are separate children at the same index under
         // different parents, so both hierarchies must keep the same order.
         Image areaImage = GameCanvasUIManager.Instance.mergeAreaImage.GetChild(index).GetComponent<Image>();
-        UITowerDropHandler areaTower = GameCanvasUIManager.Instance.mergeArea.GetChild(index).GetComponent<UITowerDropHandler>();
+        UITowerDropHandler dropHandler = GameCanvasUIManager.Instance.mergeArea.GetChild(index).GetComponent<UITowerDropHandler>();
 
         // Initialize
         areaImage.color = new Color(1, 1, 1, 0);
         // Each slot is reset to hidden and non-droppable first, so a slot that is not visible
         // never keeps an older sprite or an enabled handler.
-        areaTower.enabled = false;
+        dropHandler.enabled = false;
 
         if (mergePositionDic[index].Visible)
         {
             areaImage.color = new Color(1, 1, 1, 1);
             areaImage.sprite = mergePositionDic[index].IsLocked ? mergeLockSprite : mergeNormalSprite;
             // A visible slot that is locked shows the lock sprite but does not accept drops.
-            areaTower.enabled = !mergePositionDic[index].IsLocked;
+            dropHandler.enabled = !mergePositionDic[index].IsLocked;
         }
     }
 
     private void SetFireState(int index)
     {
         Image areaImage = GameCanvasUIManager.Instance.fireAreaImage.GetChild(index).GetComponent<Image>();
-        UITowerDropHandler areaTower = GameCanvasUIManager.Instance.fireArea.GetChild(index).GetComponent<UITowerDropHandler>();
+        UITowerDropHandler dropHandler = GameCanvasUIManager.Instance.fireArea.GetChild(index).GetComponent<UITowerDropHandler>();
 
         // Initialize
         areaImage.color = new Color(1, 1, 1, 0);
-        areaTower.enabled = false;
+        dropHandler.enabled = false;
 
         if (firePositionDic[index].Visible)
         {
             areaImage.color = new Color(1, 1, 1, 1);
             areaImage.sprite = firePositionDic[index].IsLocked ? fireLockSprite : fireNormalSprite;
-            areaTower.enabled = !firePositionDic[index].IsLocked;
+            dropHandler.enabled = !firePositionDic[index].IsLocked;
         }
     }
 

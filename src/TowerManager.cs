@@ -46,14 +46,12 @@ public class TowerManager : MonoBehaviour
 
         public JSONNode Serialize()
         {
-            JSONObject jsonObj = new JSONObject()
+            return new JSONObject()
             {
                 ["towerRace"] = (int)towerRace,
                 ["towerType"] = (int)towerType,
                 ["mergeLevel"] = mergeLevel
             };
-
-            return jsonObj;
         }
     }
 
