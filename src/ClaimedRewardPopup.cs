@@ -7,7 +7,7 @@ public class ClaimedRewardPopup : MonoBehaviour
 	public void InitAfterShow()
 	{
 		// The Unity bool check lets a missing or destroyed particle system be skipped.
-		if ((bool)VFX)
+		if (VFX)
 		{
 			VFX.Play();
 		}

@@ -61,8 +61,7 @@ public class IdlePopup : MonoBehaviour
 
     public void OnAdButtonClicked()
     {
-        AdManager.RewardType rewardType = AdManager.RewardType.DoubleEnergy;
-        AdManager.Instance.ShowAd(onAdReward, rewardType);
+        AdManager.Instance.ShowAd(onAdReward, AdManager.RewardType.DoubleEnergy);
     }
 
     /// <summary>

@@ -241,8 +241,8 @@ public class MasterCanvasUIManager : MonoBehaviour
     private IEnumerator _SpawnCurrencyEffect(Transform parent, Vector3 start, Vector3 target,
         CollectableMove pickupPrefab)
     {
-        WaitForSeconds wfs = new WaitForSeconds(.1f);
-        WaitForSeconds wfs2 = new WaitForSeconds(.05f);
+        WaitForSeconds releaseWait = new WaitForSeconds(.1f);
+        WaitForSeconds spawnWait = new WaitForSeconds(.05f);
         // Starting a new effect destroys pickups still flying from the last one, so only one burst
         // is ever alive.
         for (int i = 0; i < collectableList.Count; i++)
@@ -257,17 +257,17 @@ public class MasterCanvasUIManager : MonoBehaviour
 
         for (int i = 0; i < PickupEffectCount; i++)
         {
-            var obj = Instantiate(pickupPrefab, parent, false);
-            obj.transform.localScale = Vector3.zero;
-            obj.targetPosition = target;
+            var pickup = Instantiate(pickupPrefab, parent, false);
+            pickup.transform.localScale = Vector3.zero;
+            pickup.targetPosition = target;
             // The offset range is lopsided, -60 to 39, because the integer Random.Range never
             // returns its upper bound.
-            obj.transform.localPosition = start +
+            pickup.transform.localPosition = start +
             new Vector3(Random.Range(-60, 40), Random.Range(-60, 40), 0);
             // Integer Random.Range gives a scale of 2 or 3, never 4.
-            obj.transform.DOScale(Vector3.one * Random.Range(2, 4), .2f);
-            collectableList.Add(obj);
-            yield return wfs2;
+            pickup.transform.DOScale(Vector3.one * Random.Range(2, 4), .2f);
+            collectableList.Add(pickup);
+            yield return spawnWait;
         }
 
         // Pickups grow in first and are only then released one by one, 0.1 s apart, shrinking to
@@ -279,7 +279,7 @@ public class MasterCanvasUIManager : MonoBehaviour
             {
                 collectableList[i].enabled = true;
                 collectableList[i].transform.DOScale(Vector3.one, 1);
-                yield return wfs;
+                yield return releaseWait;
             }
         }
     }

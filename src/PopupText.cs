@@ -35,21 +35,21 @@ public class PopupText : MonoBehaviour
                 break;
 
             case UIHelper.PopupMode.WithSlideUp:
-                var seq_1 = DOTween.Sequence();
+                var slideUpSequence = DOTween.Sequence();
                 // DOMoveY targets absolute world heights of 1 and then 2, not offsets from the
                 // current position.
-                seq_1.Append(m_text.transform.DOMoveY(1f, m_delay).SetEase(Ease.OutCirc));
-                seq_1.Append(m_text.DOFade(0, m_fadeDuration).OnComplete(() =>
+                slideUpSequence.Append(m_text.transform.DOMoveY(1f, m_delay).SetEase(Ease.OutCirc));
+                slideUpSequence.Append(m_text.DOFade(0, m_fadeDuration).OnComplete(() =>
                 {
                     Destroy(gameObject);
                 }));
                 // Join runs the rise to 2 alongside the fade appended before it.
-                seq_1.Join(m_text.transform.DOMoveY(2f, m_fadeDuration).SetEase(Ease.InCirc));
-                seq_1.OnComplete(() =>
+                slideUpSequence.Join(m_text.transform.DOMoveY(2f, m_fadeDuration).SetEase(Ease.InCirc));
+                slideUpSequence.OnComplete(() =>
                 {
                     Destroy(gameObject);
                 });
-                seq_1.Play();
+                slideUpSequence.Play();
                 break;
 
             case UIHelper.PopupMode.ZoomOutIn:
@@ -61,19 +61,19 @@ public class PopupText : MonoBehaviour
 
                 break;
             case UIHelper.PopupMode.MoveUp:
-                var seq_2 = DOTween.Sequence();
+                var moveUpSequence = DOTween.Sequence();
                 // Relative rise of one unit over five times the delay, 1.5 seconds by default,
                 // while the fade starts after the delay.
-                seq_2.Join(m_text.transform.DOMoveY(m_text.transform.position.y + 1f, m_delay * 5f));
-                seq_2.Join(m_text.DOFade(0, m_fadeDuration).SetDelay(m_delay).OnComplete(() =>
+                moveUpSequence.Join(m_text.transform.DOMoveY(m_text.transform.position.y + 1f, m_delay * 5f));
+                moveUpSequence.Join(m_text.DOFade(0, m_fadeDuration).SetDelay(m_delay).OnComplete(() =>
                 {
                     Destroy(gameObject);
                 }));
-                seq_2.OnComplete(() =>
+                moveUpSequence.OnComplete(() =>
                 {
                     Destroy(gameObject);
                 });
-                seq_2.Play();
+                moveUpSequence.Play();
                 break;
             default:
                 break;

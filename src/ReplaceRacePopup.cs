@@ -23,12 +23,12 @@ public class ReplaceRacePopup : MonoBehaviour
         // Each active tower fills the cardsBox child at the same index, so the box needs at least
         // as many children as there are active towers.
         int i = 0;
-        foreach (var race in TowerManager.Instance.GetActiveTowers())
+        foreach (var activeTower in TowerManager.Instance.GetActiveTowers())
         {
-            var cardName = TowerManager.Instance.GetCardName(race.Key, race.Value);
+            var cardName = TowerManager.Instance.GetCardName(activeTower.Key, activeTower.Value);
             // The resource path is the rarity folder followed by the card name; an unmatched type
             // leaves only the base cards folder.
-            var itemObj = (GameObject)Instantiate(Resources.Load(GetCardPath(race.Value) + cardName), cardsBox.GetChild(i), false);
+            var itemObj = (GameObject)Instantiate(Resources.Load(GetCardPath(activeTower.Value) + cardName), cardsBox.GetChild(i), false);
             itemObj.transform.localPosition = Vector3.zero;
             itemObj.GetComponent<Card>().RaceReplacementCardUI = true;
             i++;
@@ -40,8 +40,8 @@ public class ReplaceRacePopup : MonoBehaviour
     /// </summary>
     public void Replace(int position)
     {
-        var currentRace = cardsBox.GetChild(position).GetChild(0).GetComponent<Card>();
-        TowerManager.Instance.ChangeActiveTower(currentRace.towerRace, newTowerRace, newTowerType);
+        var replacedCard = cardsBox.GetChild(position).GetChild(0).GetComponent<Card>();
+        TowerManager.Instance.ChangeActiveTower(replacedCard.towerRace, newTowerRace, newTowerType);
 
         // The card is refreshed after the tower swap so it shows the new state.
         currentCard.UpdatePropertiesPopupUI();

@@ -39,17 +39,17 @@ public class Toast : MonoBehaviour
 
     IEnumerator fadeInAndOut(Text targetText, bool fadeIn, float duration)
     {
-        float a, b;
+        float startAlpha, endAlpha;
 
         if (fadeIn)
         {
-            a = 0f;
-            b = 1f;
+            startAlpha = 0f;
+            endAlpha = 1f;
         }
         else
         {
-            a = 1f;
-            b = 0f;
+            startAlpha = 1f;
+            endAlpha = 0f;
         }
 
         Color currentColor = txt.color;
@@ -58,9 +58,9 @@ public class Toast : MonoBehaviour
         while (counter < duration)
         {
             counter += Time.deltaTime;
-            // Lerp clamps, so alpha lands exactly on b even when counter overshoots. A duration of
-            // 0 skips the loop.
-            float alpha = Mathf.Lerp(a, b, counter / duration);
+            // Lerp clamps, so alpha lands exactly on endAlpha even when counter overshoots. A duration
+            // of 0 skips the loop.
+            float alpha = Mathf.Lerp(startAlpha, endAlpha, counter / duration);
 
             targetText.color = new Color(currentColor.r, currentColor.g, currentColor.b, alpha);
             yield return null;

@@ -10,11 +10,11 @@ public static class TransformDeepChildExtension
         queue.Enqueue(aParent);
         while (queue.Count > 0)
         {
-            var c = queue.Dequeue();
-            if (c.name == aName)
-                return c;
-            foreach (Transform t in c)
-                queue.Enqueue(t);
+            var current = queue.Dequeue();
+            if (current.name == aName)
+                return current;
+            foreach (Transform child in current)
+                queue.Enqueue(child);
         }
         return null;
     }

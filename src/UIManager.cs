@@ -255,7 +255,7 @@ public class UIManager : MonoBehaviour
                     MasterCanvasUIManager.Instance.autoMergeTimerText.text = GetTimeString(autoMergeTimeRemaining);
                     // Fill is measured against one hour. IsBoosterFull keeps stacked boosters at
                     // or under 3600 s when the multiplier is 1.
-                    MasterCanvasUIManager.Instance.autoMergeTimerProgress.fillAmount = (float)autoMergeTimeRemaining / (float)3600;
+                    MasterCanvasUIManager.Instance.autoMergeTimerProgress.fillAmount = (float)autoMergeTimeRemaining / 3600;
                     autoMergeTimeRemaining -= 1; 
                 }
                 else
@@ -276,7 +276,7 @@ public class UIManager : MonoBehaviour
                 if (attack2xTimeRemaining > 0)
                 {
                     MasterCanvasUIManager.Instance.attack2xTimerText.text = GetTimeString(attack2xTimeRemaining);
-                    MasterCanvasUIManager.Instance.attack2xTimerProgress.fillAmount = (float)attack2xTimeRemaining / (float)3600;
+                    MasterCanvasUIManager.Instance.attack2xTimerProgress.fillAmount = (float)attack2xTimeRemaining / 3600;
                     attack2xTimeRemaining -= 1; 
                 }
                 else
@@ -295,7 +295,7 @@ public class UIManager : MonoBehaviour
                 if (energy2xTimeRemaining > 0)
                 {
                     MasterCanvasUIManager.Instance.energy2xTimerText.text = GetTimeString(energy2xTimeRemaining);
-                    MasterCanvasUIManager.Instance.energy2xTimerProgress.fillAmount = (float)energy2xTimeRemaining / (float)3600;
+                    MasterCanvasUIManager.Instance.energy2xTimerProgress.fillAmount = (float)energy2xTimeRemaining / 3600;
                     energy2xTimeRemaining -= 1; 
                 }
                 else
