@@ -82,13 +82,13 @@ public static partial class Game
         Make<PositionManager>("PositionManager");
         Make<TowerManager>("TowerManager");
         Make<ChestManager>("ChestManager");
-        EnemySpawner spawnerManager = Make<EnemySpawner>("EnemySpawner");
-        spawnerManager.Road = road;
-        spawnerManager.bossPrefab = (GameObject)Resources.Load("Prefabs/Enemies/Boss");
+        EnemySpawner enemySpawner = Make<EnemySpawner>("EnemySpawner");
+        enemySpawner.Road = road;
+        enemySpawner.bossPrefab = (GameObject)Resources.Load("Prefabs/Enemies/Boss");
         var types = (EnemySpawner.EnemyType[])System.Enum.GetValues(typeof(EnemySpawner.EnemyType));
-        spawnerManager.enemiesPrefab = new EnemySpawner.EnemyPrefab[types.Length];
+        enemySpawner.enemiesPrefab = new EnemySpawner.EnemyPrefab[types.Length];
         for (int i = 0; i < types.Length; i++)
-            spawnerManager.enemiesPrefab[i] = new EnemySpawner.EnemyPrefab { enemyType = types[i], enemyPrefab = (GameObject)Resources.Load("Prefabs/Enemies/" + types[i]) };
+            enemySpawner.enemiesPrefab[i] = new EnemySpawner.EnemyPrefab { enemyType = types[i], enemyPrefab = (GameObject)Resources.Load("Prefabs/Enemies/" + types[i]) };
         Make<SpecialOfferManager>("SpecialOfferManager");
         Make<DailyRewardManager>("DailyRewardManager");
         Online.Build();

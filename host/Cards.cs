@@ -41,18 +41,17 @@ public static class Cards
                 var name = (Card.CardName)System.Enum.Parse(typeof(Card.CardName), RaceCards[race] + "Tower" + n);
                 var rarity = (Card.Rarity)(n - 1);
                 Card.CardType type = (Card.CardType)(n - 1);
-                int r = race, t = n - 1;
+                int raceIndex = race, typeIndex = n - 1;
                 Resources.Register(Path(rarity, name), () =>
                 {
-                    Card card = Prefab(rarity, name, type, RaceTitles[r] + " Tower " + (t + 1), RaceDescriptions[r]);
-                    card.towerRace = (TowerManager.TowerRace)r;
-                    card.towerType = (TowerManager.TowerType)t;
+                    Card card = Prefab(rarity, name, type, RaceTitles[raceIndex] + " Tower " + (typeIndex + 1), RaceDescriptions[raceIndex]);
+                    card.towerRace = (TowerManager.TowerRace)raceIndex;
+                    card.towerType = (TowerManager.TowerType)typeIndex;
                     return card.gameObject;
                 });
             }
-        foreach (var c in OtherCards)
+        foreach (var other in OtherCards)
         {
-            var other = c;
             Card.CardType type = other.name == Card.CardName.Energy ? Card.CardType.Energy
                 : other.name == Card.CardName.Coin ? Card.CardType.Coin
                 : other.name == Card.CardName.TowerSpawner ? Card.CardType.TowerSpawner

@@ -1,5 +1,5 @@
 // The start program's scenes: what the game's scene files held, built from code. Each builder makes the scene's objects,
-// sets the references a job needs, and lets SceneFiller give every other serialized reference a blank object.
+// sets the references the game's scripts need, and lets SceneFiller give every other serialized reference a blank object.
 using System;
 using System.Collections.Generic;
 using Doozy.Engine.UI;

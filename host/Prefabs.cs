@@ -14,13 +14,12 @@ public static class Prefabs
         foreach (string race in Races)
             for (int n = 1; n <= 4; n++)
             {
-                string raceName = race, type = "Tower" + n;
-                Resources.Register("Prefabs/Towers/" + race + "/" + type, () => Tower(raceName, type));
+                string type = "Tower" + n;
+                Resources.Register("Prefabs/Towers/" + race + "/" + type, () => Tower(race, type));
             }
         foreach (EnemySpawner.EnemyType type in Enum.GetValues(typeof(EnemySpawner.EnemyType)))
         {
-            EnemySpawner.EnemyType t = type;
-            Resources.Register("Prefabs/Enemies/" + type, () => Enemy(t.ToString(), GameManager.LevelType.Normal));
+            Resources.Register("Prefabs/Enemies/" + type, () => Enemy(type.ToString(), GameManager.LevelType.Normal));
         }
         Resources.Register("Prefabs/Enemies/Boss", () => Enemy("Boss", GameManager.LevelType.Boss));
         Resources.Register("Prefabs/Towers/Projectiles/TrapCollider", TrapCollider);

@@ -38,10 +38,10 @@ namespace UnityEngine
             map[source] = copy;
             foreach (Component c in source.components)
             {
-                var cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.gameObjectRef = copy;
-                copy.components.Add(cc);
-                map[c] = cc;
+                var componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                componentCopy.gameObjectRef = copy;
+                copy.components.Add(componentCopy);
+                map[c] = componentCopy;
             }
             foreach (Transform child in source.transform.children)
             {

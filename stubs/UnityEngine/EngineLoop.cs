@@ -443,15 +443,15 @@ namespace UnityEngine
                     stack.Pop();
                     continue;
                 }
-                object y = top.Current;
-                if (y is IEnumerator nested)
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested)
                 {
                     stack.Push(nested);
                     continue;
                 }
                 // Whatever was yielded, the routine resumes on a later frame once it is satisfied.
-                waitingOn = y;
-                if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
+                waitingOn = yielded;
+                if (yielded is WaitForSeconds w) resumeAt = Time.time + w.seconds;
                 return;
             }
             done = true;
