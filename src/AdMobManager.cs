@@ -134,9 +134,9 @@ public class AdMobManager : MonoBehaviour
         });
     }
 
-    private string GetAdUnitId(AdTypeEnum unitId)
+    private string GetAdUnitId(AdTypeEnum adType)
     {
-        return unitId switch
+        return adType switch
         {
             AdTypeEnum.Banner => ADUNIT_BANNER,
             AdTypeEnum.Interstitial => ADUNIT_INTERSTITIAL,

@@ -39,7 +39,7 @@ public class ShopManager : MonoBehaviour
     public UnityEngine.UI.Button gemButton6Off;
 
     private Coroutine initPriceCoroutine;
-    private WaitForSeconds wfs;
+    private WaitForSeconds oneSecondDelay;
 
     // Start is called before the first frame update
     void Start()
@@ -56,9 +56,9 @@ public class ShopManager : MonoBehaviour
         }
 
         // Created in Start, but OnEnable runs earlier and starts the coroutine first. The
-        // coroutine's first wait uses a null wfs, which yields for one frame instead of one
-        // second.
-        wfs = new WaitForSeconds(1f);
+        // coroutine's first wait uses a null oneSecondDelay, which yields for one frame instead of
+        // one second.
+        oneSecondDelay = new WaitForSeconds(1f);
     }
 
     private void OnEnable()
@@ -92,7 +92,7 @@ public class ShopManager : MonoBehaviour
                 package6PriceText.text = IABManager.instance.Products[(int)IABManager.ProductEnum.Package6].priceStr;
                 yield break;
             }
-            yield return wfs;
+            yield return oneSecondDelay;
         }
     }
 
@@ -118,7 +118,7 @@ public class ShopManager : MonoBehaviour
             // Stores Unix seconds as an int. The cast overflows after the int32 range of seconds.
             PlayerPrefsManager.Instance.LastOpenFreeChestTimestamp = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
             // 14400 seconds gives a 4-hour cooldown before the next free chest.
-            UIManager.Instance.freeChestTimeRemaining = 14400;
+            UIManager.Instance.freeChestTimeRemaining = PlayerPrefsManager.FreeChestTimeoutSec;
             UIManager.Instance.freeChestTimeIsRunning = true;
         }
     }
@@ -149,7 +149,7 @@ public class ShopManager : MonoBehaviour
         {
             case IABManager.ProductEnum.Package1:
             case IABManager.ProductEnum.Package1Discounted:
-                gemAmount = 250;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE1_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package1)
@@ -160,7 +160,7 @@ public class ShopManager : MonoBehaviour
 
             case IABManager.ProductEnum.Package2:
             case IABManager.ProductEnum.Package2Discounted:
-                gemAmount = 500;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE2_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package2)
@@ -171,7 +171,7 @@ public class ShopManager : MonoBehaviour
             
             case IABManager.ProductEnum.Package3:
             case IABManager.ProductEnum.Package3Discounted:
-                gemAmount = 1200;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE3_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package3)
@@ -183,7 +183,7 @@ public class ShopManager : MonoBehaviour
 
             case IABManager.ProductEnum.Package4:
             case IABManager.ProductEnum.Package4Discounted:
-                gemAmount = 2500;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE4_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package4)
@@ -195,7 +195,7 @@ public class ShopManager : MonoBehaviour
 
             case IABManager.ProductEnum.Package5:
             case IABManager.ProductEnum.Package5Discounted:
-                gemAmount = 6500;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE5_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package5)
@@ -207,7 +207,7 @@ public class ShopManager : MonoBehaviour
 
             case IABManager.ProductEnum.Package6:
             case IABManager.ProductEnum.Package6Discounted:
-                gemAmount = 12500;
+                gemAmount = PlayerPrefsManager.DEFAULT_PACKAGE6_GEM_AMOUNT;
                 GameManager.Instance.GemAmount += gemAmount;
                 AudioManager.Instance.midAudioSource.PlayOneShot(AudioManager.Instance.pickUp);
                 if (product == IABManager.ProductEnum.Package6)

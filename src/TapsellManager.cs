@@ -77,13 +77,13 @@ public class TapsellManager
     }
 
     //call this in requestAd event if ad request request is failed
-    void onRequestErrorAction(TapsellPlusRequestError result)
+    void onRequestErrorAction(TapsellPlusRequestError error)
     {
-        Debug.Log("Ad Request Error: " + result.message);
+        Debug.Log("Ad Request Error: " + error.message);
         adRequestResult = AdRequestResult.Error;
         // Only a request made with isCached false reports its error to the game.
         if (!isCached)
-            RequestErrorEvent?.Invoke(result.message, isCached);
+            RequestErrorEvent?.Invoke(error.message, isCached);
     }
 
     public bool ShowAd()
@@ -137,9 +137,9 @@ public class TapsellManager
             error => Debug.Log("Interstitial Request Error: " + error.message));
     }
 
-    void onAdReward(TapsellPlusAdModel result)
+    void onAdReward(TapsellPlusAdModel adModel)
     {
-        Debug.Log("onFinished, adId:" + result.responseId + ", zoneId:" + result.zoneId);
+        Debug.Log("onFinished, adId:" + adModel.responseId + ", zoneId:" + adModel.zoneId);
 
         AdRewardEvent?.Invoke();
 
