@@ -141,8 +141,8 @@ public class DailyRewardManager : MonoBehaviour
         {
             if (isConnected == true)
             {
-                var temp = JSON.Parse(timeStr);
-                tonight  = Int64.Parse((string)temp["UTCTimestamp"]);
+                var timeJson = JSON.Parse(timeStr);
+                tonight  = Int64.Parse((string)timeJson["UTCTimestamp"]);
 
                 var lastClaimTimeStamp = PlayerPrefsManager.Instance.LastDailyRewardClaimedTimestamp;
 

@@ -147,26 +147,26 @@ public class GamePlaySpecialOffer : MonoBehaviour
 		case UIManager.BoosterType.LevelFail:
 		{
 			// Paying with gems grants four times the amount an ad grants.
-			int m = (decreaseGem ? 4 : 1);
+			int rewardMultiplier = (decreaseGem ? 4 : 1);
 			// Every level-fail offer grants this base energy. The Energy option then adds the same
 			// amount a second time.
-			GameManager.Instance.AddEnergy(GameManager.Instance.TowerSpawnerCost * 10 * m, "GamePlay", "LevelFailOffer");
+			GameManager.Instance.AddEnergy(GameManager.Instance.TowerSpawnerCost * 10 * rewardMultiplier, "GamePlay", "LevelFailOffer");
 			switch (UIManager.Instance.FailLevelSpecialOffer)
 			{
 			case UIManager.FailLevelSpecialOfferType.Energy:
-				GameManager.Instance.AddEnergy(GameManager.Instance.TowerSpawnerCost * 10 * m, "GamePlay", "LevelFailOffer");
+				GameManager.Instance.AddEnergy(GameManager.Instance.TowerSpawnerCost * 10 * rewardMultiplier, "GamePlay", "LevelFailOffer");
 				break;
 			case UIManager.FailLevelSpecialOfferType.AutoMerge:
-				UIManager.Instance.ActiveAutoMerge(false, null, m);
+				UIManager.Instance.ActiveAutoMerge(false, null, rewardMultiplier);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Attack2x:
-				UIManager.Instance.Active2xAttack(false, null, m);
+				UIManager.Instance.Active2xAttack(false, null, rewardMultiplier);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Energy2x:
-				UIManager.Instance.Active2xEnergy(false, null, m);
+				UIManager.Instance.Active2xEnergy(false, null, rewardMultiplier);
 				break;
 			case UIManager.FailLevelSpecialOfferType.Coin:
-				GameManager.Instance.AddCoin(PlayerPrefsManager.Instance.LevelFailCoinReward * m, "Booster", UIManager.Instance.CurrentBooster.ToString());
+				GameManager.Instance.AddCoin(PlayerPrefsManager.Instance.LevelFailCoinReward * rewardMultiplier, "Booster", UIManager.Instance.CurrentBooster.ToString());
 				break;
 			}
 			if (decreaseGem)

@@ -73,120 +73,120 @@ public class LeaderboardPopup : MonoBehaviour
 
         // Fetched before the lists are built, so the fallback rows below can show the player's own
         // score when the player is absent from a list.
-        NakamaManager.Instance.GetUserScore(out int Subscore, out int score);
+        NakamaManager.Instance.GetUserScore(out int userScore, out int userTowersPower);
         var containCurrentUser = false;
         var containCUrrentUserInGlobal = false;
 
         // Rows are created before the metadata is parsed; metadata that does not parse is read as
         // empty, so the row takes the fallbacks below.
-        foreach (IApiLeaderboardRecord leaderboard in currentAreaLeaderboard.Records)
+        foreach (IApiLeaderboardRecord record in currentAreaLeaderboard.Records)
         {
-            LeaderboardRow instance;
-            if (NakamaManager.Instance.Username == leaderboard.Username)
+            LeaderboardRow row;
+            if (NakamaManager.Instance.Username == record.Username)
             {
                 containCurrentUser = true;
-                instance = Instantiate(userRowPrefab, this.currentAreaListTransform, false).GetComponent<LeaderboardRow>();
+                row = Instantiate(userRowPrefab, this.currentAreaListTransform, false).GetComponent<LeaderboardRow>();
             }
             else
             {
-                instance = Instantiate(normalRowPrefab, this.currentAreaListTransform, false).GetComponent<LeaderboardRow>();
+                row = Instantiate(normalRowPrefab, this.currentAreaListTransform, false).GetComponent<LeaderboardRow>();
             }
 
-            JSONNode jsonConfig = null;
+            JSONNode metadata = null;
             try
             {
-                jsonConfig = JSON.Parse(leaderboard.Metadata);
+                metadata = JSON.Parse(record.Metadata);
             }
             catch (Exception)
             {
                 Debug.LogError("Tobin: Exception on parsing json");
-                jsonConfig = new JSONObject();
+                metadata = new JSONObject();
             }
 
-            if (jsonConfig == null)
+            if (metadata == null)
             {
                 Debug.LogError("Tobin: config is Null");
-                jsonConfig = new JSONObject();
+                metadata = new JSONObject();
             }
 
             int towersPower = 0;
             string playerUserName = ScriptLocalization.Guest;
             // Missing metadata keys fall back to zero power and the localized guest name.
-            if (jsonConfig["TowersPower"] != null)
+            if (metadata["TowersPower"] != null)
             {
-                towersPower = jsonConfig["TowersPower"].AsInt;
+                towersPower = metadata["TowersPower"].AsInt;
             }
 
-            if (jsonConfig["PlayerUsername"] != null)
+            if (metadata["PlayerUsername"] != null)
             {
-                playerUserName = (string)jsonConfig["PlayerUsername"];
+                playerUserName = (string)metadata["PlayerUsername"];
             }
 
-            instance.Init(leaderboard.Rank, playerUserName,
-                    leaderboard.Username, leaderboard.Subscore.ToString(), towersPower.ToString(),
-                    leaderboard.Score.ToString());
+            row.Init(record.Rank, playerUserName,
+                    record.Username, record.Subscore.ToString(), towersPower.ToString(),
+                    record.Score.ToString());
         }
         // When the player is not among the returned records, a player row with rank "-1" is
         // appended; LeaderboardRow shows that rank as "--".
         if (!containCurrentUser)
         {
-            // Argument order here differs from the record rows: the score and subscore values fill
-            // the power and score columns.
+            // Unlike the record rows, the level column shows the current level; userTowersPower and
+            // userScore fill the power and score columns.
             Instantiate(userRowPrefab, this.currentAreaListTransform, false).GetComponent<LeaderboardRow>().Init("-1", PlayerPrefsManager.Instance.PlayerUsername,
-                    NakamaManager.Instance.Username, GameManager.Instance.CurrentLevelNumber.ToString(), score.ToString(), Subscore.ToString());
+                    NakamaManager.Instance.Username, GameManager.Instance.CurrentLevelNumber.ToString(), userTowersPower.ToString(), userScore.ToString());
         }
-        foreach (IApiLeaderboardRecord leaderboard in globalLeaderboard.Records)
+        foreach (IApiLeaderboardRecord record in globalLeaderboard.Records)
         {
-            LeaderboardRow instance;
-            if (NakamaManager.Instance.Username == leaderboard.Username)
+            LeaderboardRow row;
+            if (NakamaManager.Instance.Username == record.Username)
             {
                 containCUrrentUserInGlobal = true;
-                instance = Instantiate(userRowPrefab, this.globalListTransform, false).GetComponent<LeaderboardRow>();
+                row = Instantiate(userRowPrefab, this.globalListTransform, false).GetComponent<LeaderboardRow>();
             }
             else
             {
-                instance = Instantiate(normalRowPrefab, this.globalListTransform, false).GetComponent<LeaderboardRow>();
+                row = Instantiate(normalRowPrefab, this.globalListTransform, false).GetComponent<LeaderboardRow>();
             }
 
-            JSONNode jsonConfig = null;
+            JSONNode metadata = null;
             try
             {
-                jsonConfig = JSON.Parse(leaderboard.Metadata);
+                metadata = JSON.Parse(record.Metadata);
             }
             catch (Exception)
             {
                 Debug.Log("Tobin: Exception on parsing json");
-                jsonConfig = new JSONObject();
+                metadata = new JSONObject();
             }
 
-            if (jsonConfig == null)
+            if (metadata == null)
             {
                 Debug.Log("Tobin: config is Null");
-                jsonConfig = new JSONObject();
+                metadata = new JSONObject();
             }
 
             int towersPower = 0;
             string playerUserName = ScriptLocalization.Guest;
-            if (jsonConfig["TowersPower"] != null)
+            if (metadata["TowersPower"] != null)
             {
-                towersPower = jsonConfig["TowersPower"].AsInt;
+                towersPower = metadata["TowersPower"].AsInt;
             }
 
-            if (jsonConfig["PlayerUsername"] != null)
+            if (metadata["PlayerUsername"] != null)
             {
-                playerUserName = (string)jsonConfig["PlayerUsername"];
+                playerUserName = (string)metadata["PlayerUsername"];
             }
 
-            instance.Init(leaderboard.Rank, playerUserName,
-                leaderboard.Username, leaderboard.Subscore.ToString(), towersPower.ToString(),
-                leaderboard.Score.ToString());
+            row.Init(record.Rank, playerUserName,
+                record.Username, record.Subscore.ToString(), towersPower.ToString(),
+                record.Score.ToString());
         }
 
         if (!containCUrrentUserInGlobal)
         {
             Instantiate(userRowPrefab, this.globalListTransform, false).GetComponent<LeaderboardRow>().Init("-1",
                 PlayerPrefsManager.Instance.PlayerUsername, NakamaManager.Instance.Username,
-                GameManager.Instance.CurrentLevelNumber.ToString(), score.ToString(), Subscore.ToString());
+                GameManager.Instance.CurrentLevelNumber.ToString(), userTowersPower.ToString(), userScore.ToString());
         }
 
 

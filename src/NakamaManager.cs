@@ -101,24 +101,19 @@ public class NakamaManager : MonoBehaviour
     public async Task<IApiLeaderboardRecordList> GetLeaderboardCurrentAreaList()
     {
          
-        IApiLeaderboardRecordList apiRecordList = await _client.ListLeaderboardRecordsAsync(_session, areaPreName + GameManager.Instance.CurrentArea.ToString(), limit: 50);
-
-        return apiRecordList;
+        return await _client.ListLeaderboardRecordsAsync(_session, areaPreName + GameManager.Instance.CurrentArea.ToString(), limit: 50);
     }
 
 
     public async Task<IApiLeaderboardRecordList> GetLeaderboardTopList()
     {
 
-        IApiLeaderboardRecordList apiRecordList = await _client.ListLeaderboardRecordsAsync(_session, topsPreName, limit: 50);
-
-        return apiRecordList;
+        return await _client.ListLeaderboardRecordsAsync(_session, topsPreName, limit: 50);
     }
 
     public async Task<IApiLeaderboardRecordList> GetLeaderboardCurrentUserRecord()
     {
-        IApiLeaderboardRecordList apiRecordList = await _client.ListLeaderboardRecordsAsync(_session, areaPreName + GameManager.Instance.CurrentArea.ToString(), new List<string> { _session.UserId }, limit: 1);
-        return apiRecordList;
+        return await _client.ListLeaderboardRecordsAsync(_session, areaPreName + GameManager.Instance.CurrentArea.ToString(), new List<string> { _session.UserId }, limit: 1);
     }
 
 
@@ -146,13 +141,13 @@ public class NakamaManager : MonoBehaviour
     public async Task<bool> IsUserBlocked()
     {
         var account = await _client.GetUsersAsync(_session, new List<string> { _session.UserId });
-        var objectToLookUsername = account.Users.FirstOrDefault();
+        var user = account.Users.FirstOrDefault();
 
         string metadataString = "";
 
-        if (objectToLookUsername is object)
+        if (user is object)
         {
-            metadataString = objectToLookUsername.Metadata;
+            metadataString = user.Metadata;
             
         }
         JSONNode metadata = null;

@@ -44,12 +44,12 @@ public class RateUs : MonoBehaviour
             StartCoroutine(_RequestReviews());
         }
 
-        GameAnalytics.NewDesignEvent("RateUs:Yes", (float)GameManager.Instance.CurrentLevelNumber);
+        GameAnalytics.NewDesignEvent("RateUs:Yes", GameManager.Instance.CurrentLevelNumber);
     }
 
     public void OnNoButtonClicked()
     {
-        GameAnalytics.NewDesignEvent("RateUs:No", (float)GameManager.Instance.CurrentLevelNumber);
+        GameAnalytics.NewDesignEvent("RateUs:No", GameManager.Instance.CurrentLevelNumber);
     }
 
     /// <summary>
